@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using BallDrop.Core;
-using EvvaVio2.Core;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using EvvaVio2.Core.Components;
 
 namespace BallDrop
 {

@@ -453,7 +453,7 @@ namespace BallDrop
 
                 String lineText = CreditsLines.ElementAt(CreditsLineIdx);
 
-                string fontID;
+                SpriteFont fontID;
                 Text t;
                 if (lineText.StartsWith("{Title}"))
                 {

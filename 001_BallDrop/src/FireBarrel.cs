@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
 
-using BallGuy;
 namespace BallDrop
 {
     /// <summary>
@@ -54,7 +53,7 @@ namespace BallDrop
                 this.active = true;
                 this.gameScreen = (GameScreen)screenManager.ActiveNonPopupScreen;
                 this.applyPhysics = false;
-                this.deathType = DeathType.burn;
+                this.deathType = BallGuy.DeathType.burn;
                 this.deathText = new string[2] { "Yea, once fire is lit and has become 'FIRE', it becomes dangerous too...", "Dodge this next time?" };
 
                 aSprite.AddAnimation(new Animation("UnLit", 11, 15, 500, _textureFileNames[0]));
@@ -79,7 +78,7 @@ namespace BallDrop
         {
             string tmpcontactRegions = contactRegions.ToLower();
 
-            if (incCharacter is BallGuy.BallGuy)
+            if (incCharacter is BallGuy)
             {
 
                 if (this.isActive)
@@ -93,7 +92,7 @@ namespace BallDrop
                     // Only contact from above kills while lit; hits from the side just bounce.
                     if (tmpcontactRegions.Contains("top") || tmpcontactRegions.Contains("ta"))
                     {
-                        BallGuy.BallGuy incCharAsBallGuy = (BallGuy.BallGuy)incCharacter;
+                        BallGuy incCharAsBallGuy = (BallGuy)incCharacter;
                         incCharAsBallGuy.killCharacter(gameScreen, this.deathType, this.deathText);
                         return false;
                     }

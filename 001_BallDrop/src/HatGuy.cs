@@ -93,27 +93,27 @@ namespace BallDrop
 
                 // The boss has to be built while its GameScreen is the active non-popup screen.
                 // The cast fails on any other screen.
-                gameScreen = (GameScreen)ScreenManager.ActiveNonPopupScreen;
+                gameScreen = (GameScreen)screenManager.ActiveNonPopupScreen;
 
-				if (ScreenManager.Session != null && ScreenManager.Session.SelectedStageConfig != null)
+				if (screenManager.Session != null && screenManager.Session.SelectedStageConfig != null)
 				{
-					MaxHealth = ScreenManager.Session.SelectedStageConfig.maxHealth;
+					MaxHealth = screenManager.Session.SelectedStageConfig.maxHealth;
 				}
 
 				CurrentHealth = MaxHealth;
 
                 // Puts the shadow 20 pixels above the bottom edge of the sprite cell. With a
                 // 300-pixel cell it sits 280 below Position.Y.
-                StaticCharacter shadow = new StaticCharacter(ScreenManager, textureManager, "HatGuyShadow", new Vector2(Position.X, Position.Y+(cellDimensions.Y-20)), 1.0f, 0.0f, false, ZIndex - 0.1f, "Textures\\Characters\\Bosses\\RomanBoss\\HatGuyShadow", new Point(244, 34));
+                StaticCharacter shadow = new StaticCharacter(screenManager, textureManager, "HatGuyShadow", new Vector2(Position.X, Position.Y+(cellDimensions.Y-20)), 1.0f, 0.0f, false, ZIndex - 0.1f, "Textures\\Characters\\Bosses\\RomanBoss\\HatGuyShadow", new Point(244, 34));
                 gameScreen.MGSprites[shadow.id] = shadow;
 
-                float _worldWidth = ScreenManager.GraphicsDevice.Viewport.Width;
+                float _worldWidth = screenManager.GraphicsDevice.Viewport.Width;
 
                 // Session is not null-checked here the way it is for MaxHealth above. Only the
                 // stage config may be missing.
-                if (ScreenManager.Session.SelectedStageConfig != null)
+                if (screenManager.Session.SelectedStageConfig != null)
                 {
-                    _worldWidth = ScreenManager.Session.SelectedStageConfig._worldWidth;
+                    _worldWidth = screenManager.Session.SelectedStageConfig._worldWidth;
                 }
 
                 int xOffsetScaler = 0;
@@ -364,7 +364,7 @@ namespace BallDrop
         public RomanAirship GenerateAirship()
         {
             Vector2 pos = new Vector2(100, 0);
-            RomanAirship airship = new RomanAirship(ScreenManager, textureManager, "RomanAirship", pos, 1.0f, 0.0f, true, 0.5f);
+            RomanAirship airship = new RomanAirship(screenManager, textureManager, "RomanAirship", pos, 1.0f, 0.0f, true, 0.5f);
             // The airship is added to the background layer, so it draws behind the mid-ground
             // statues.
             gameScreen.BG1Sprites[airship.id] = airship;
@@ -374,7 +374,7 @@ namespace BallDrop
 
         public RomanStatue GenerateStatue()
         {
-            RomanStatue statue = new RomanStatue(ScreenManager, textureManager, "statue" + statueCount, Vector2.Zero, 1.0f, 0.0f, true, 0.1f);
+            RomanStatue statue = new RomanStatue(screenManager, textureManager, "statue" + statueCount, Vector2.Zero, 1.0f, 0.0f, true, 0.1f);
 
             statues.Add(statue);
             gameScreen.MGSprites[statue.id] = statue;

@@ -196,7 +196,7 @@ namespace BallDrop
                     StageTile current = null;
 
                     // BOSS STAGE
-                    if (stage.stageType == StageConfig.StageType.boss)
+                    if (stage.stageType == StageConfig.StageType.BossStage)
                     {
                         boss = stage;
                         // The boss is held back and placed after all normal tiles. It becomes
@@ -689,7 +689,7 @@ namespace BallDrop
         private StageTile.TileType getTileType(StageConfig stage)
         {
             StageTile.TileType type = StageTile.TileType.stage;
-            if (stage.stageType == StageConfig.StageType.boss)
+            if (stage.stageType == StageConfig.StageType.BossStage)
             {
 
                 WorldConfig config = session.WorldConfigs[stage.worldId];

@@ -149,7 +149,7 @@ namespace BallDrop
 
                 // draw black screen
                 spriteBatch.Draw(TextureManager.GetSinglePixelTexture(), new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height),
-                    new Color(0, 0, 0, (byte)255));
+                    new Color((byte)0, (byte)0, (byte)0, (byte)255));
 
                 foreach (Text t in Texts.Values)
                 {

@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using System.Xml.Serialization;
 
-using EvvaVio2.Core.Components;
 #endregion
 
 namespace BallDrop {

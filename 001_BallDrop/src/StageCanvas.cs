@@ -442,7 +442,7 @@ namespace BallDrop
 
             if (!barHandled)
             {
-                if (stageConfig.stageType == StageConfig.StageType.BOSS)
+                if (stageConfig.stageType == StageConfig.StageType.BossStage)
                 {
                     // Forest is the fallback for any boss stage id not listed below, including the
                     // first boss stage.
@@ -726,7 +726,7 @@ namespace BallDrop
             // write to the session's completed stage list
             session.completedStages[this.worldId + this.stageId] = CompletedStage.getCompletedStage(this.worldId, this.ID);
 
-            if (this.stageConfig.stageType == StageConfig.StageType.BOSS)
+            if (this.stageConfig.stageType == StageConfig.StageType.BossStage)
             {
                 // Clearing a boss stage marks its whole world complete; a repeated clear adds the
                 // world id again if the collection allows duplicates.

@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using BallDrop;
 using System.Xml.Serialization;
@@ -188,7 +187,7 @@ namespace BallDrop
                     // Start and end frame are the same and the duration is very large, so the
                     // animation holds one still frame.
                     bgSprite.AddAnimation(new Animation("bgTiling", i, i, 1000000000, BossTextureFN));
-                    bgSprite.PlayAnimation("bgTiling");
+                    bgSprite.PlayAnimation("bgTiling", null);
                     bgSprite.ZIndex = .1f;
                 }
             }
@@ -206,7 +205,7 @@ namespace BallDrop
                     else
                         overlaySprite.AddAnimation(new Animation("overlaying", i, i, 1000000000, BossOverlayTextureFN));
 
-                    overlaySprite.PlayAnimation("overlaying");
+                    overlaySprite.PlayAnimation("overlaying", null);
                     // Overlay depth .2 sits above the background's .1 so the lock or completion
                     // mark shows on top.
                     overlaySprite.ZIndex = .2f;

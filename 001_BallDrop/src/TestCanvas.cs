@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 
-using BallGayUI;
 
 
 namespace BallDrop
@@ -616,12 +615,12 @@ namespace BallDrop
 
         public override void triggerStageNoMoreBoost()
         {
-            StageCompleteScreen.NewScreen(this.ScreenManager, BallDropUI.StageCompleteScreenType.NoBoosts);
+            StageCompleteScreen.NewScreen(this.ScreenManager, StageCompleteScreenType.NoBoosts);
         }
 
         public override void triggerStageDeath()
         {
-            StageCompleteScreen.NewScreen(this.ScreenManager, BallDropUI.StageCompleteScreenType.Death);
+            StageCompleteScreen.NewScreen(this.ScreenManager, StageCompleteScreenType.Death);
         }
 
         public new static void NewScreen(ScreenManager sm)

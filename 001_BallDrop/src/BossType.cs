@@ -1,0 +1,11 @@
+namespace BallDrop
+{
+    public enum BossType
+    {
+        Forest,
+        Cloud,
+        Medieval,
+        Roman,
+        Future
+    }
+}

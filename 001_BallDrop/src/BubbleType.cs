@@ -1,0 +1,9 @@
+namespace BallDrop
+{
+    public enum BubbleType
+    {
+        Top2,
+        Middle,
+        Bottom
+    }
+}

@@ -1,0 +1,15 @@
+namespace BallDrop
+{
+    public enum CollisionType
+    {
+        None,
+        Top,
+        Bottom,
+        Left,
+        Right,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}

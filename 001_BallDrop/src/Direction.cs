@@ -1,0 +1,15 @@
+namespace BallDrop
+{
+    public enum Direction
+    {
+        None,
+        Up,
+        Down,
+        Left,
+        Right,
+        UpLeft,
+        UpRight,
+        DownLeft,
+        DownRight
+    }
+}

@@ -1,0 +1,10 @@
+namespace BallDrop
+{
+    public enum ScreenState
+    {
+        TransitionOn,
+        Active,
+        TransitionOff,
+        Hidden
+    }
+}

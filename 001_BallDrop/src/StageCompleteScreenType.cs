@@ -1,0 +1,9 @@
+namespace BallDrop
+{
+    public enum StageCompleteScreenType
+    {
+        StageComplete,
+        Death,
+        NoBoosts
+    }
+}
