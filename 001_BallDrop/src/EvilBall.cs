@@ -65,6 +65,22 @@ namespace BallDrop
         private bool atDestination = false;
         private int destinationX = 0;
 
+        public EvilBall(ScreenManager screenManager, TextureManager textureManager, string name, Vector2 Position, float scale,
+            float rotation, bool collidable, float zIdx, string textureName, Point dimensions, string additionalConfig)
+            : base(screenManager, textureManager, name, Position, scale, rotation, collidable, zIdx,
+                _textureFileNames[0], _cellDimensions, _framesPerRow)
+        {
+            this.init();
+        }
+
+        public EvilBall(ScreenManager screenManager, TextureManager textureManager, string name, Vector2 Position, float scale,
+            float rotation, bool collidable, float zIdx)
+            : base(screenManager, textureManager, name, Position, scale, rotation, collidable, zIdx,
+                _textureFileNames[0], _cellDimensions, _framesPerRow)
+        {
+            this.init();
+        }
+
         
         /// <summary>
         /// Does the setup only when initializable: reads the stage's max health, builds the trail
