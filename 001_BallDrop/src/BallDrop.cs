@@ -132,13 +132,13 @@ namespace BallDrop
             Dictionary<String, StoryScreenConfig> storyConfigs = new Dictionary<String, StoryScreenConfig>();
             // The dictionary built above is thrown away and replaced by the one from the loaded
             // asset.
-            storyConfigs = screenManager.Game.Content.Load<StoryConfig>("Story\\Story").storyScreenConfigs;
+            storyConfigs = screenManager.Game.Content.Load<StoryConfig>("Story/Story").storyScreenConfigs;
             return storyConfigs;
         
         }
         private QuoteCollection getGameQuotes()
         {
-        return ((QuoteCollection)screenManager.Game.Content.Load<QuoteCollection>("Data\\Quotes"));
+        return ((QuoteCollection)screenManager.Game.Content.Load<QuoteCollection>("Data/Quotes"));
         }
         private bool checkExitGame()
         {
