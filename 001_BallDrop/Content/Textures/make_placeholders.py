@@ -22,6 +22,9 @@ BEGIN, END = "# begin generated textures", "# end generated textures"
 
 def parse_colour(text):
     text = text.strip().lstrip("#")
+    if text == "clear":
+        return None
+
     if "," in text:
         rgb = tuple(int(v) for v in text.split(","))
     else:
@@ -53,20 +56,22 @@ def read_list():
             w, h = int(parts[1]), int(parts[2])
             if w <= 0 or h <= 0:
                 sys.exit("%s:%d: size must be positive" % (LIST, lineno))
-            colour = parse_colour(parts[3]) if len(parts) == 4 else None
+            colour = parse_colour(parts[3]) if len(parts) == 4 else name_colour(name)
             if name in entries:
                 ow, oh, oc = entries[name]
-                w, h, colour = max(w, ow), max(h, oh), colour or oc
+                w, h, colour = max(w, ow), max(h, oh), colour if len(parts) == 4 else oc
             entries[name] = (w, h, colour)
     return entries
 
 
 def png_bytes(w, h, rgb):
+    """A flat opaque colour, or fully transparent where rgb is None."""
     def chunk(kind, data):
         return (struct.pack(">I", len(data)) + kind + data
                 + struct.pack(">I", zlib.crc32(kind + data) & 0xFFFFFFFF))
-    row = b"\x00" + bytes(rgb) * w          # filter type 0, then RGB pixels
-    ihdr = struct.pack(">IIBBBBB", w, h, 8, 2, 0, 0, 0)  # 8-bit truecolour, no alpha = opaque
+    pixel, kind = (bytes(rgb), 2) if rgb else (bytes(4), 6)  # truecolour, or with alpha
+    row = b"\x00" + pixel * w               # filter type 0, then the pixels
+    ihdr = struct.pack(">IIBBBBB", w, h, 8, kind, 0, 0, 0)
     return (b"\x89PNG\r\n\x1a\n" + chunk(b"IHDR", ihdr)
             + chunk(b"IDAT", zlib.compress(row * h, 9)) + chunk(b"IEND", b""))
 
@@ -74,7 +79,7 @@ def png_bytes(w, h, rgb):
 def write_pngs(entries):
     written = 0
     for name, (w, h, colour) in sorted(entries.items()):
-        data = png_bytes(w, h, colour or name_colour(name))
+        data = png_bytes(w, h, colour)
         path = os.path.join(CONTENT, *name.split("/")) + ".png"
         try:
             with open(path, "rb") as f:
