@@ -84,15 +84,23 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     /// <summary>
     /// Signs the local profile in on PlayerIndex.One on the game's first update, after the game
-    /// has hooked the sign-in events.
+    /// has hooked the sign-in events. Like XNA's gamer-services pump, it also finishes the Guide
+    /// work posted to it (the storage device selector) on the game's next update, so the code that
+    /// opened it has run on before its callback comes.
     /// </summary>
     public class GamerServicesComponent : GameComponent
     {
+        static readonly List<Action> posted = new List<Action>();
         bool started;
 
         public GamerServicesComponent(Game game)
             : base(game)
         {
+        }
+
+        internal static void Post(Action work)
+        {
+            lock (posted) posted.Add(work);
         }
 
         public override void Update(GameTime gameTime)
@@ -102,6 +110,13 @@ namespace Microsoft.Xna.Framework.GamerServices
                 started = true;
                 Gamer.SignedInGamers.SignIn(PlayerIndex.One);
             }
+            Action[] due;
+            lock (posted)
+            {
+                due = posted.ToArray();
+                posted.Clear();
+            }
+            foreach (Action work in due) work();
             base.Update(gameTime);
         }
     }

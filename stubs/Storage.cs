@@ -49,11 +49,14 @@ namespace Microsoft.Xna.Framework.Storage
         }
 
         /// <summary>
-        /// Chooses the one device there is, without asking.
+        /// Chooses the one device there is, without asking, on the game's next update (as the
+        /// Guide's selector answers after it has been shown), then calls the callback.
         /// </summary>
         public static IAsyncResult BeginShowSelector(PlayerIndex player, AsyncCallback callback, object state)
         {
-            return run(() => new StorageDevice(DefaultPath), callback, state);
+            AsyncOperation operation = new AsyncOperation(state);
+            GamerServicesComponent.Post(() => operation.Complete(new StorageDevice(DefaultPath), callback));
+            return operation;
         }
 
         public static StorageDevice EndShowSelector(IAsyncResult result)

@@ -146,7 +146,7 @@ namespace BallDrop
         /// both textures have alpha above 200. It returns the hit's extent in coordinates relative
         /// to the incoming character's rectangle, and optionally the bounce direction.
         /// </summary>
-        public bool IntersectPixels(Character incChar, Character collChar, out Vector2 resultingVelocity, out Vector2 colliderVelocity, out String contactRegions, bool calculateReflection, out int maxX, out int minX, out int maxY, out int minY, out CollisionType collisionType)
+        public bool IntersectPixels(Character incChar, Character collChar, out Vector2 resultingVelocity, out Vector2 colliderVelocity, out String contactRegions, bool calculateReflection, out int minX, out int minY, out int maxX, out int maxY, out CollisionType collisionType)
         {
             bool localCollisionResult = false;
 

@@ -548,13 +548,13 @@ namespace BallDrop
             }
             else
             {
-                // The boss tile id carries the count of normal stages, so "tile_9-boss" is found
-                // only in a world with nine normal stages. In other worlds index 9 finds no key,
-                // and the selection flag is cleared with no tile taking it.
+                // The boss tile id carries the count of normal stages, which is also its index, so
+                // an index with no normal tile is the boss: "tile_9-boss" with nine normal stages,
+                // "tile_2-boss" with two.
                 string idString = "tile_" + session.selectedTileIndex;
-                if (session.selectedTileIndex == 9)
+                if (!stageTiles.ContainsKey(idString))
                 {
-                    idString = "tile_9-boss";
+                    idString = idString + "-boss";
                 }
                 session.selectedStageTile.IsSelected = false;
                 if (stageTiles.ContainsKey(idString))

@@ -724,7 +724,7 @@ namespace BallDrop
         {
             StageCompleteScreen.NewScreen(ScreenManager);
             // write to the session's completed stage list
-            session.completedStages[this.worldId + this.stageId] = CompletedStage.getCompletedStage(this.worldId, this.ID);
+            session.completedStages[this.worldId + this.stageId] = CompletedStage.getCompletedStage(this.worldId, this.stageId);
 
             if (this.stageConfig.stageType == StageConfig.StageType.BossStage)
             {
