@@ -18,20 +18,37 @@ namespace BallDrop.Tests
     /// </summary>
     public sealed class GameDriver : IDisposable
     {
-        static readonly List<Keys> pressedKeys = (List<Keys>)typeof(Keyboard)
-            .GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        static readonly List<Keys> pressedKeys = new List<Keys>();
+        static readonly FieldInfo keyboardKeys = typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly FieldInfo soundState = typeof(Microsoft.Xna.Framework.Audio.SoundEffect)
+            .GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
+        static readonly MethodInfo runUIThreadWork = typeof(Microsoft.Xna.Framework.Game).Assembly
+            .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
 
         public readonly Game Game;
         public readonly string SaveFolder;
         public bool Exited;
 
-        public GameDriver(string saveFolder = null)
+        /// <summary>
+        /// MonoGame carries two things from one game to the next in a process: once a game is
+        /// disposed, SoundEffect stays marked initialized though OpenAL has been shut down, and each
+        /// new game hands Keyboard a key list of its own. So sound is marked uninitialized before
+        /// the game is made, and Keyboard is pointed at the driver's key list after.
+        /// </summary>
+        GameDriver(string saveFolder)
         {
             SaveFolder = saveFolder ?? Path.Combine(Path.GetTempPath(), "balldrop-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("BALLDROP_SAVE_DIR", SaveFolder);
+            soundState.SetValue(null, Enum.Parse(soundState.FieldType, "NotInitialized"));
             Game = new Game();
+            keyboardKeys.SetValue(null, pressedKeys);
             Game.Exiting += (s, e) => Exited = true;
             Frames(1);
+        }
+
+        public static GameDriver Start(string saveFolder = null)
+        {
+            return new GameDriver(saveFolder);
         }
 
         public ScreenManager ScreenManager { get { return Game.screenManager; } }
@@ -40,9 +57,12 @@ namespace BallDrop.Tests
 
         public void Frames(int count)
         {
+            // The graphics work that the loading screen's thread hands to the game thread is done
+            // between frames, as MonoGame's game loop does and RunOneFrame does not.
             for (int i = 0; i < count; i++)
             {
                 Game.RunOneFrame();
+                runUIThreadWork.Invoke(null, null);
             }
         }
 
@@ -83,6 +103,11 @@ namespace BallDrop.Tests
             UntilTop<PressStartScreen>();
             Press(InputManager.StartKey);
             return UntilTop<StartMenu>();
+        }
+
+        public StageCanvas UntilStage(int maxFrames = 1200)
+        {
+            return UntilTop<StageCanvas>(maxFrames);
         }
 
         public void Dispose()

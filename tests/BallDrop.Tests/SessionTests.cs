@@ -10,7 +10,7 @@ namespace BallDrop.Tests
         [Fact]
         public void WorldsAreWalkedInWorldOrderAndNullMeansTheSelectedWorld()
         {
-            using (GameDriver driver = new GameDriver())
+            using (GameDriver driver = GameDriver.Start())
             {
                 GameSession session = driver.ScreenManager.Session;
                 Assert.Equal("World2", session.getNextWorld("World1").id);
@@ -27,7 +27,7 @@ namespace BallDrop.Tests
         [Fact]
         public void NextStageCrossesIntoTheNextWorldButPreviousStageStaysInItsWorld()
         {
-            using (GameDriver driver = new GameDriver())
+            using (GameDriver driver = GameDriver.Start())
             {
                 GameSession session = driver.ScreenManager.Session;
                 Assert.Equal("stage1-2", session.getNextStage("stage1-1").id);
@@ -43,7 +43,7 @@ namespace BallDrop.Tests
         [Fact]
         public void CloneKeepsProgressApartAndANewSessionClearsIt()
         {
-            using (GameDriver driver = new GameDriver())
+            using (GameDriver driver = GameDriver.Start())
             {
                 GameSession session = driver.ScreenManager.Session;
                 session.Tokens.Add("token");

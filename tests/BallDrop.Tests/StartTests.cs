@@ -8,7 +8,7 @@ namespace BallDrop.Tests
         [Fact]
         public void SplashGivesWayToPressStartThenStartMenuAndExitGameCloses()
         {
-            using (GameDriver driver = new GameDriver())
+            using (GameDriver driver = GameDriver.Start())
             {
                 StartMenu menu = driver.ToStartMenu();
                 Assert.Equal(5, menu.MenuItems.Count);
