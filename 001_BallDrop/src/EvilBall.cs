@@ -182,6 +182,7 @@ namespace BallDrop
 
 					FireBarrel tempCauldron = new FireBarrel(screenManager, textureManager, "cauldron" + i, new Vector2(185 + (i * 275), Position.Y + yOffset), 1f, 0f, true, zIdx);
 					gameScreen.MGSprites[tempCauldron.id] = tempCauldron;
+					this.cauldrons.Add(tempCauldron);
 					tempCauldron.shader = shaderControl;
 					shaderControl.AddExcludeId(tempCauldron.id);
 				}
