@@ -14,38 +14,6 @@ namespace BallDrop.Tests
     public class BossTestsA
     {
         /// <summary>
-        /// New Game, through both opening stories to the level select; the worlds before the given
-        /// one count as beaten. Then the shoulder button to that world, Down to its boss tile, A,
-        /// and A through the boss's pre-story to the loaded stage.
-        /// </summary>
-        static StageCanvas ToBossStage(GameDriver driver, int world)
-        {
-            driver.ToStartMenu();
-            driver.Press(InputManager.AKey);
-            for (int i = 0; i < 2; i++)
-            {
-                driver.UntilTop<StoryScreen>();
-                driver.Press(InputManager.AKey);
-                driver.Press(InputManager.AKey);
-            }
-            driver.UntilTop<LevelSelect>();
-            for (int w = 1; w < world; w++)
-            {
-                driver.ScreenManager.Session.CompletedWorlds.Add("World" + w);
-                driver.Press(InputManager.RightShoulderKey);
-            }
-            driver.Press(Keys.Down);
-            Assert.Equal("stageboss" + world, driver.ScreenManager.Session.SelectedStageConfig.id);
-            driver.Press(InputManager.AKey);
-            driver.UntilTop<StoryScreen>();
-            driver.Press(InputManager.AKey);
-            driver.Press(InputManager.AKey);
-            StageCanvas stage = driver.UntilStage();
-            Assert.Equal("stageboss" + world, stage.stageId);
-            return stage;
-        }
-
-        /// <summary>
         /// The health bar is up at the stage's full health of 3, over the boss's name plate.
         /// </summary>
         static void AssertHealthBar(StageCanvas stage, string namePlate)
@@ -117,7 +85,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                StageCanvas stage = ToBossStage(driver, 1);
+                StageCanvas stage = driver.ToBossStage(1);
                 AssertHealthBar(stage, "name_tree");
                 TreeBoss tree = (TreeBoss)stage.MGSprites["treeBoss"];
                 BallGuy ball = (BallGuy)stage.MGSprites[BallDrop.MainCharID];
@@ -150,7 +118,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                StageCanvas stage = ToBossStage(driver, 2);
+                StageCanvas stage = driver.ToBossStage(2);
                 AssertHealthBar(stage, "name_dasher");
                 CloudDasher dasher = (CloudDasher)stage.MGSprites["cloudDasher"];
                 BallGuy ball = (BallGuy)stage.MGSprites[BallDrop.MainCharID];
@@ -178,7 +146,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                StageCanvas stage = ToBossStage(driver, 3);
+                StageCanvas stage = driver.ToBossStage(3);
                 AssertHealthBar(stage, "name_medieval");
                 OctoHead head = (OctoHead)stage.MGSprites["octoHead"];
                 BallGuy ball = (BallGuy)stage.MGSprites[BallDrop.MainCharID];
@@ -219,7 +187,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                StageCanvas stage = ToBossStage(driver, 2);
+                StageCanvas stage = driver.ToBossStage(2);
                 CloudDasher dasher = (CloudDasher)stage.MGSprites["cloudDasher"];
                 BallGuy ball = (BallGuy)stage.MGSprites[BallDrop.MainCharID];
                 BoostInto(driver, ball, () => new Vector2(dasher.Position.X - 135, dasher.Position.Y - 10), () => dasher.CurrentHealth, () => !dasher.isHurting, new Vector2(25, 420));

@@ -14,38 +14,6 @@ namespace BallDrop.Tests
     /// </summary>
     public class BossTestsB
     {
-        /// <summary>
-        /// New Game, A through both opening stories to the level select, where the worlds before
-        /// the given one count as beaten, as in a saved game. Then the right shoulder to that world,
-        /// Down to its boss tile, A, and A through the boss's pre-story to the loaded stage.
-        /// </summary>
-        static StageCanvas ToBossStage(GameDriver driver, int world)
-        {
-            driver.ToStartMenu();
-            driver.Press(InputManager.AKey);
-            for (int i = 0; i < 2; i++)
-            {
-                driver.UntilTop<StoryScreen>();
-                driver.Press(InputManager.AKey);
-                driver.Press(InputManager.AKey);
-            }
-            driver.UntilTop<LevelSelect>();
-            for (int w = 1; w < world; w++)
-            {
-                driver.ScreenManager.Session.CompletedWorlds.Add("World" + w);
-                driver.Press(InputManager.RightShoulderKey);
-            }
-            driver.Press(Keys.Down);
-            driver.Press(InputManager.AKey);
-            driver.UntilTop<StoryScreen>();
-            driver.Press(InputManager.AKey);
-            driver.Press(InputManager.AKey);
-            StageCanvas stage = driver.UntilStage();
-            // The health bar is set up on the stage's first update.
-            driver.Frames(2);
-            return stage;
-        }
-
         static string BossNameTexture(StageCanvas stage)
         {
             FieldInfo bossName = typeof(HealthBar).GetField("BossName", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -68,7 +36,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                StageCanvas stage = ToBossStage(driver, 4);
+                StageCanvas stage = driver.ToBossStage(4);
                 GameSession session = driver.ScreenManager.Session;
                 Assert.Equal("stageboss4", session.SelectedStageConfig.id);
                 Assert.True(stage.HUD.HealthBarEnabled);
@@ -113,7 +81,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                StageCanvas stage = ToBossStage(driver, 5);
+                StageCanvas stage = driver.ToBossStage(5);
                 GameSession session = driver.ScreenManager.Session;
                 Assert.Equal("stageboss5", session.SelectedStageConfig.id);
                 Assert.True(stage.HUD.HealthBarEnabled);

@@ -105,6 +105,48 @@ namespace BallDrop.Tests
             return UntilTop<StartMenu>();
         }
 
+        /// <summary>
+        /// New Game on the start menu, then A through the story screens up to the level select.
+        /// </summary>
+        public LevelSelect ToLevelSelect()
+        {
+            ToStartMenu();
+            Press(InputManager.AKey);
+            Until(() =>
+            {
+                if (Top is StoryScreen && Top.ScreenState == ScreenState.Active)
+                {
+                    Press(InputManager.AKey);
+                }
+                return Top is LevelSelect && Top.ScreenState == ScreenState.Active;
+            });
+            return (LevelSelect)Top;
+        }
+
+        /// <summary>
+        /// To the level select, where the worlds before the given one count as beaten; then the
+        /// right shoulder to that world, Down to its boss tile, A, and A through the boss's
+        /// pre-story to the loaded stage, whose health bar is set up on its first update.
+        /// </summary>
+        public StageCanvas ToBossStage(int world)
+        {
+            ToLevelSelect();
+            for (int w = 1; w < world; w++)
+            {
+                ScreenManager.Session.CompletedWorlds.Add("World" + w);
+                Press(InputManager.RightShoulderKey);
+            }
+            Press(Keys.Down);
+            Assert.Equal("stageboss" + world, ScreenManager.Session.SelectedStageConfig.id);
+            Press(InputManager.AKey);
+            UntilTop<StoryScreen>();
+            Press(InputManager.AKey);
+            Press(InputManager.AKey);
+            StageCanvas stage = UntilStage();
+            Frames(2);
+            return stage;
+        }
+
         public StageCanvas UntilStage(int maxFrames = 1200)
         {
             return UntilTop<StageCanvas>(maxFrames);

@@ -25,15 +25,7 @@ namespace BallDrop.Tests
         /// </summary>
         static StageCanvas ToFirstStage(GameDriver driver)
         {
-            driver.ToStartMenu();
-            driver.Press(InputManager.AKey);
-            driver.Until(() => driver.Top is StoryScreen);
-            for (int i = 0; i < 20 && !(driver.Top is LevelSelect); i++)
-            {
-                driver.Press(InputManager.AKey);
-                driver.Frames(10);
-            }
-            driver.UntilTop<LevelSelect>();
+            driver.ToLevelSelect();
             driver.Press(InputManager.AKey);
             return driver.UntilStage();
         }

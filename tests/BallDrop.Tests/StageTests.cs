@@ -13,24 +13,6 @@ namespace BallDrop.Tests
     /// </summary>
     public class StageTests
     {
-        /// <summary>
-        /// New Game from the start menu, then A through the story screens up to the level select.
-        /// </summary>
-        static LevelSelect ToLevelSelect(GameDriver driver)
-        {
-            driver.ToStartMenu();
-            driver.Press(InputManager.AKey);
-            driver.Until(() =>
-            {
-                if (driver.Top is StoryScreen && driver.Top.ScreenState == ScreenState.Active)
-                {
-                    driver.Press(InputManager.AKey);
-                }
-                return driver.Top is LevelSelect && driver.Top.ScreenState == ScreenState.Active;
-            });
-            return (LevelSelect)driver.Top;
-        }
-
         static void AssertTile(GameSession session, string stageId, StageTile.TileMode mode)
         {
             Assert.Equal(stageId, session.SelectedStageConfig.id);
@@ -44,7 +26,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                LevelSelect levelSelect = ToLevelSelect(driver);
+                LevelSelect levelSelect = driver.ToLevelSelect();
                 GameSession session = driver.ScreenManager.Session;
 
                 // A new game: the forest's stages are playable, and so is its boss tile.
@@ -96,7 +78,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                ToLevelSelect(driver);
+                driver.ToLevelSelect();
                 GameSession session = driver.ScreenManager.Session;
                 driver.Press(InputManager.AKey);
                 StageCanvas stage = driver.UntilStage();
@@ -145,7 +127,7 @@ namespace BallDrop.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                ToLevelSelect(driver);
+                driver.ToLevelSelect();
                 GameSession session = driver.ScreenManager.Session;
                 driver.Press(Keys.Right);
                 driver.Press(InputManager.AKey);
