@@ -110,6 +110,12 @@ namespace BallDrop
                 // Called on every update after loading finishes, until the screen is taken away.
                 ScreenManager.StartScreen(ScreenToLoad);
             }
+            else if (coveredByOtherScreen
+                && subIsLoaded)
+            {
+                // The loaded screen handed over to another, which now covers this one.
+                Close();
+            }
             if (isLoading)
             {
                 // update loading text

@@ -348,8 +348,6 @@ namespace BallDrop
 
         public void StartScreen(Screen screen)
         {
-             screens.Add(screen);
-    
             // If we have a graphics device, tell the screen to load content.
             if (isInitialized)
             {
@@ -366,6 +364,10 @@ namespace BallDrop
                     screen.LoadContent();
                 }
             }
+
+            // Added once loaded, so Update and Draw never reach a screen whose content is not
+            // there yet.
+            screens.Add(screen);
         }
 
         public void DrawInactiveVeil()

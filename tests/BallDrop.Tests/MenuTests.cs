@@ -350,6 +350,26 @@ namespace BallDrop.Tests
                 Assert.False(dynamite.Collidable);
                 driver.Until(() => !canvas.MGSprites.ContainsKey("dynamite1"), 60);
                 Assert.True(canvas.MGSprites.ContainsKey(BallDrop.MainCharID));
+
+                // Pause -> Retry Stage hands the stage over to a new test canvas, alone on the
+                // screen list, whose ball starts at the origin, boosts, resets and pauses; twice.
+                for (int retry = 0; retry < 2; retry++)
+                {
+                    driver.Press(InputManager.StartKey);
+                    driver.UntilTop<PauseMenu>();
+                    driver.Press(InputManager.AKey);
+                    TestCanvas next = driver.UntilTop<TestCanvas>();
+                    Assert.NotSame(canvas, next);
+                    Assert.Equal(new Screen[] { next }, driver.ScreenManager.GetScreens());
+                    canvas = next;
+                    ball = canvas.MGSprites[BallDrop.MainCharID];
+                    Assert.Equal(Vector2.Zero, ball.Position);
+                    Assert.True(canvas.MGSprites.ContainsKey("dynamite1"));
+                    driver.Press(Keys.Right);
+                    Assert.True(ball.Velocity.X > 0, "the new canvas's ball boosts");
+                    driver.Press(InputManager.AKey);
+                    Assert.InRange(ball.Position.Length(), 0, 5);
+                }
             }
         }
 
