@@ -401,10 +401,13 @@ namespace BallDrop
         public void UpdateAnimation(float elapsedSeconds)
         {
             // While playback stays complete, the handler runs on every call and the source
-            // rectangles are not recomputed.
-            if (IsPlaybackComplete && currentCharacter != null)
+            // rectangles are not recomputed. A stopped animation has no handler to call.
+            if (IsPlaybackComplete)
             {
-                currentCharacter.handleCompletedAnimation(currentAnimation.Name);
+                if (currentCharacter != null && currentAnimation != null)
+                {
+                    currentCharacter.handleCompletedAnimation(currentAnimation.Name);
+                }
             }
             else
             {
@@ -477,7 +480,7 @@ namespace BallDrop
 
             if (Texture != null)
             {
-                spriteBatch.Draw(Texture, Position+augPosition, sourceRectangle, SpriteTint, Rotation, originPoint, Scale, SpritEEffect, 0.0f);
+                spriteBatch.Draw(Texture, Position+augPosition, sourceRectangle, SpriteTint, Rotation, originPoint, Scale, SpritEEffect, layerDepth);
             }
         }
 

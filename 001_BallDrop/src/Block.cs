@@ -238,16 +238,15 @@ namespace BallDrop
                         if (blockAdd > Width)
                         {
                             // The first tile of the last row starts a new row. This check must
-                            // come before the top_right/right check, or the last row would start
-                            // as left.
+                            // come before the check for the first tile of a row, or the last row
+                            // would start as left.
                             if ((totalChildren - blockAdd) == (Width - 1))
                             {
                                 nextType = BlockTypes.bottom_left;
                                 nextPosition.X = Position.X;
                                 nextPosition.Y = nextPosition.Y + ScaledCellDimensions.Y;
                             }
-                            else if (nextType == BlockTypes.top_right ||
-                                nextType == BlockTypes.right)
+                            else if ((blockAdd - 1) % Width == 0)
                             {
                                 nextType = BlockTypes.left;
                                 nextPosition.X = Position.X;

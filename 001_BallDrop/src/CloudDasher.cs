@@ -277,6 +277,7 @@ namespace BallDrop
                     // dash.
                     if (!id.Equals(this.currentCloudId))
                     {
+                        this.currentCloudId = id;
                         this.destinationPosition = new Vector2(aCloud.destination.X + 5, aCloud.destination.Y + 5);
                         this.InPosition = false;
                         this.particleManager.IsGeneratingNew = true;

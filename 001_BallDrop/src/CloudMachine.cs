@@ -21,8 +21,8 @@ namespace BallDrop
         /// </summary>
         public int CloudDelay
         {
-            // Setting the delay rebuilds only the "CloudDelay" animation. The CloudDelay1 and
-            // CloudDelay3 timings were fixed from cloudDelay in init.
+            // Setting the delay rebuilds the CloudDelay1 and CloudDelay3 stages, which init timed
+            // from cloudDelay.
             get
             {
                 return cloudDelay;
@@ -41,10 +41,13 @@ namespace BallDrop
             }
             set
             {
-                // Setting IsRunning to any value, true included, plays the NotRunning frame. A
-                // restart only resumes once NotRunning completes while isRunning is true.
+                // Stopping plays the NotRunning frame; a restart begins the cycle again at
+                // CloudDelay3.
                 isRunning = value;
-                killMachine();
+                if (isRunning)
+                    aSprite.PlayAnimation("CloudDelay3", false, this);
+                else
+                    killMachine();
             }
         }
         #region Fields
@@ -163,7 +166,10 @@ namespace BallDrop
         }
         public void updateDelayAnimation()
         {
-            aSprite.AddAnimation(new Animation("CloudDelay", 1, 1, cloudDelay,
+            // Rebuilds the two delay stages that init timed from cloudDelay.
+            aSprite.AddAnimation(new Animation("CloudDelay1", 11, 11, cloudDelay/3,
+                    _textureFileNames[0]));
+            aSprite.AddAnimation(new Animation("CloudDelay3", 1, 1, cloudDelay/3,
                     _textureFileNames[0]));
         }
         #region Incoming / Outgoing Collisions

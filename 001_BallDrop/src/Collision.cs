@@ -524,7 +524,7 @@ namespace BallDrop
 
         /// <summary>
         /// Walks the sectors in enum order and takes the first two points where contact switches on
-        /// or off. It returns a line through the sample points of those sectors. The line stays
+        /// or off; the last sector is also compared with the first, where the walk wraps around. It returns a line through the sample points of those sectors. The line stays
         /// (0,0)-(0,0) when no switch is found.
         /// </summary>
         public Line getImpactAngle(Dictionary<CollisionSector, bool> incBoundariesResults)
@@ -548,7 +548,7 @@ namespace BallDrop
                     {
                         firstBool = incBoundariesResults[key];
                     }
-                    else if (i == j)
+                    else if (i == j - 1)
                     {
                         if (incBoundariesResults[key] != previousBool)
                         {
@@ -648,7 +648,6 @@ namespace BallDrop
                     // can record the last touched point.
                     previousBool = incBoundariesResults[key];
                     previousVec = CollisionSectorVector2[key.ToString()];
-                    i++;
                 }
             }
 

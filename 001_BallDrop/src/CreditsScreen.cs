@@ -159,14 +159,14 @@ namespace BallDrop
                 }
 
                 // Triggers and shoulders step directly, then move the selection to the matching
-                // arrow.
+                // arrow while that arrow is active.
                 if (InputManager.IsGamePadLeftTriggerTriggered() ||
                     InputManager.IsGamePadLeftShoulderTriggered())
                 {
                     AudioManager.PlaySound(AudioManager._Sound_Good_Select);
                     selectStage(true);
-                    rightArrow.IsSelected = false;
-                    leftArrow.IsSelected = true;
+                    rightArrow.IsSelected = !leftArrow.IsActive;
+                    leftArrow.IsSelected = leftArrow.IsActive;
                 }
 
                 if (InputManager.IsGamePadRightTriggerTriggered() ||
@@ -174,8 +174,8 @@ namespace BallDrop
                 {
                     AudioManager.PlaySound(AudioManager._Sound_Good_Select);
                     selectStage(false);
-                    rightArrow.IsSelected = true;
-                    leftArrow.IsSelected = false;
+                    rightArrow.IsSelected = rightArrow.IsActive;
+                    leftArrow.IsSelected = !rightArrow.IsActive;
                 }
 
                 // The D-pad and left stick only move the selection, and only onto an arrow that is

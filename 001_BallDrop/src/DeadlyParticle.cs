@@ -29,8 +29,9 @@ namespace BallDrop
 
         public override void Update()
         {
-            // Skipping non-collidable balls avoids repeated kills.
-            if (ballGuy.Collidable)
+            // Skipping non-collidable balls avoids repeated kills. A particle made outside a
+            // GameScreen has no ball to burn.
+            if (ballGuy != null && ballGuy.Collidable)
             {
                 this.CollisionRectanlge.X = (int)Position.X;
                 this.CollisionRectanlge.Y = (int)Position.Y;

@@ -129,6 +129,12 @@ namespace BallDrop
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
+            // A fireball that hits nothing dies once its lifetime has passed.
+            elapsedFireballTime += gameTime.ElapsedGameTime.Milliseconds;
+            if (elapsedFireballTime > FireballTTL)
+            {
+                KillFireball();
+            }
             updateParticleManager(gameTime);
             if (updateDirection())
             {
@@ -176,6 +182,7 @@ namespace BallDrop
         {
             this.Position = position;
             this.Velocity = velocity;
+            elapsedFireballTime = 0;
             particleManager.IsGeneratingNew = true;
             IsFlying = true;
             // Indexer assignment adds the entry or replaces it, so relaunching a fireball already

@@ -286,9 +286,10 @@ namespace BallDrop
                 textLines = textLines.OrderBy(t => t.ZIndex).ToList();
                 foreach (Text textLine in textLines)
                 {
-                    // The augPosition offset is not applied to the text lines, only to the scroll
-                    // sprite.
+                    // The text lines are moved by the same offset as the scroll sprite.
+                    textLine.Position += augPosition;
                     textLine.Draw(spriteBatch, 1f);
+                    textLine.Position -= augPosition;
                 }
             }
         }

@@ -211,8 +211,8 @@ namespace BallDrop
                         // defaults.
                         aSprite.position.Y = ScreenManager.randomizer.Next(minY, maxY);
 
-                        // Next(1, 5) gives 1 to 4.
-                        carColorIdx = ScreenManager.randomizer.Next(1, 5);
+                        // Next(1, 6) gives 1 to 5, one for each colour variant.
+                        carColorIdx = ScreenManager.randomizer.Next(1, 6);
                     }
                     else
                         aSprite.position.X -= 20f;
@@ -226,7 +226,7 @@ namespace BallDrop
                         aSprite.PlayAnimation("Waiting", true, this);
                         aSprite.SpritEEffect = SpriteEffects.None;
                         aSprite.position.Y = ScreenManager.randomizer.Next(minY, maxY);
-                        carColorIdx = ScreenManager.randomizer.Next(1, 5);
+                        carColorIdx = ScreenManager.randomizer.Next(1, 6);
                     }
                     else
                         aSprite.position.X += 20f;

@@ -183,6 +183,7 @@ namespace BallDrop
             hudTextFont = null;
             flyoutFont = null;
             didYouKnowFont = null;
+            didYouKnowFont_BI = null;
             headerFont = null;
             subHeaderFont = null;
             menuItemFont = null;
@@ -254,9 +255,12 @@ namespace BallDrop
                 // Initialize the index at the last space.
                 int index = previousSpaceCharacter;
 
+                // Remember where this line starts.
+                int searchStart = previousSpaceCharacter;
+
                 // Find the approximate location of the last space character on 
                 // this line.
-                while (index >= 0 && index < maximumCharactersPerLine)
+                while (index >= 0 && index < searchStart + maximumCharactersPerLine)
                 {
                     // Set the known space.
                     previousSpaceCharacter = index;
@@ -340,7 +344,7 @@ namespace BallDrop
 
                 // Find the approximate location of the last space character on 
                 // this line.
-                while (index >= 0 && index < maximumCharactersPerLine)
+                while (index >= 0 && index < searchStart + maximumCharactersPerLine)
                 {
                     // Set the known space.
                     previousSpaceCharacter = index;

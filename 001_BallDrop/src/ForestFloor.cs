@@ -72,9 +72,9 @@ namespace BallDrop
         }
 
         /// <summary>
-        /// Downward vertical speed is mirrored upward. Speeds already upward but slower than 100
-        /// are raised to −100 (Y grows down), so BallGuy always gets at least a minimum bounce.
-        /// Example: 250 becomes −250, −40 becomes −100, and −300 is kept.
+        /// Downward vertical speed is mirrored upward. Upward speeds slower than 100, mirrored ones
+        /// included, are raised to −100 (Y grows down), so BallGuy always gets at least a minimum
+        /// bounce. Example: 250 becomes −250, 40 and −40 become −100, and −300 is kept.
         /// </summary>
         public bool handleCollision(GameScreen gameScreen, Vector2 resultingVelocity,
             Character incCharacter, string contactRegions)
@@ -85,7 +85,8 @@ namespace BallDrop
                 float incVY = incCharacter.Velocity.Y;
                 if(incVY > 0){
                     incVY *= -1;
-                }else if(incVY > -100){
+                }
+                if(incVY > -100){
                     incVY = -100;
                 }
 

@@ -253,9 +253,8 @@ namespace BallDrop
             StageConfig prev;
             if (id == null)
             {
-                // A null id falls back to the selected world's ID, which is then compared with
-                // stage IDs.
-                id = SelectedWorldConfig.id;
+                // A null id falls back to the selected stage's ID.
+                id = SelectedStageConfig.id;
             }
 
             

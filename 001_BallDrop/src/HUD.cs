@@ -141,7 +141,7 @@ namespace BallDrop
 			}
 
 			// Recounts every frame, so tokens collected during play show up right away. The
-			// recount drops the leading space that the constructor adds, while boosts gain one.
+			// recount drops the leading space that the constructor adds to the tokens.
 			UpdateTextData(Tokens);
 			UpdateTextData(Boosts);
 		}
@@ -167,7 +167,7 @@ namespace BallDrop
 				screenText.TextString = collectedTokens + "/" + totalTokens;
 			}
 			if (screenText.ID.Equals("boosts"))		
-				screenText.TextString = " " + session.Boosts;
+				screenText.TextString = "x" + session.Boosts;
 		}
 
         bool healthBarEnabled = false;
@@ -197,7 +197,7 @@ namespace BallDrop
 
         public void Draw()
         {
-            // A new SpriteBatch is created on every Draw call.
+            // A new SpriteBatch is created on every Draw call and disposed at its end.
             SpriteBatch spriteBatch = new SpriteBatch(ScreenManager.GraphicsDevice);
 			
 			spriteBatch.Begin();
@@ -222,6 +222,7 @@ namespace BallDrop
 			}
 
             spriteBatch.End();
+            spriteBatch.Dispose();
 		
             // The health bar is drawn after End because it uses its own drawing.
             if (healthBarEnabled && HealthBar != null)

@@ -309,6 +309,11 @@ namespace BallDrop
                 this.ScreenManager.GraphicsDevice.SetRenderTarget(null);
                 this.ScreenManager.RenderTargetInUse = false;
 
+                // The image it replaces is released.
+                if (HealthBarTexture != null)
+                {
+                    HealthBarTexture.Dispose();
+                }
                 HealthBarTexture = healthBarBackGround;
 
                 healthBarBackGround = null;
@@ -325,7 +330,8 @@ namespace BallDrop
         public void takeDamage(int damage)
         {
             // No lower bound: health may go negative, which IsDead and the width clamp both treat
-            // as empty. Every hit allocates a new render target for the bar image.
+            // as empty. Every hit allocates a new render target for the bar image, and the old one
+            // is released.
             currentHealth -= damage;
             this.rebuildHealthBar();
         }
@@ -335,8 +341,8 @@ namespace BallDrop
         /// </summary>
         public void Draw()
         {
-            // A new sprite batch is created on every call. Any exception while drawing is
-            // swallowed so End still runs and the batch is left closed.
+            // A new sprite batch is created on every call and disposed after it. Any exception
+            // while drawing is swallowed so End still runs and the batch is left closed.
             SpriteBatch spriteBatch = new SpriteBatch(this.ScreenManager.GraphicsDevice);
             spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
@@ -359,6 +365,7 @@ namespace BallDrop
             }
             
             spriteBatch.End();
+            spriteBatch.Dispose();
         }
     }
 }

@@ -237,6 +237,7 @@ namespace BallDrop
                         // SELECT STAGE IF THERE IS A SELECTED STAGE
                         if (session.SelectedStageConfig != null && stage.id.Equals(session.SelectedStageConfig.id))
                         {
+                            session.SelectedStageConfig = stage;
                             session.selectedStageTile = current;
                             session.selectedTileIndex = tileCounter;
                             current.IsSelected = true;
@@ -340,6 +341,7 @@ namespace BallDrop
                     // on the first normal tile having set it earlier in this method.
                     if (session.SelectedStageConfig.id.Equals(boss.id))
                     {
+                        session.SelectedStageConfig = boss;
                         session.selectedStageTile = bossstageTile;
                         session.selectedTileIndex = tileCounter;
                         bossstageTile.IsSelected = true;
@@ -597,10 +599,10 @@ namespace BallDrop
             rightArrow.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
             elapsedSeconds += (float)gameTime.ElapsedGameTime.TotalSeconds;
-            // The monitor advances one typing step per frame once cursorSpeed seconds have built
-            // up.
+            // The monitor advances one typing step each time cursorSpeed seconds have built up.
             if (elapsedSeconds >= cursorSpeed)
             {
+                elapsedSeconds = 0;
                 updateMonitor();
             }
             

@@ -247,7 +247,7 @@ namespace BallDrop
                 if (isGoingUp)
                 {
                     //Switch here
-                    if (aSprite.position.Y < corePosition.Y + 10f)
+                    if (aSprite.position.Y < corePosition.Y - 10f)
                         isGoingUp = false;
                     else
                         aSprite.position.Y -= 5f;

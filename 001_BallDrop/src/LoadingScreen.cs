@@ -149,7 +149,7 @@ namespace BallDrop
         {
             if (!IsHidden)
             {
-                // A new SpriteBatch is made on every draw call.
+                // A new SpriteBatch is made on every draw call and disposed after it.
                 SpriteBatch spriteBatch = new SpriteBatch(this.ScreenManager.GraphicsDevice);
                 spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 
@@ -162,6 +162,7 @@ namespace BallDrop
                     t.Draw(spriteBatch, 1f);
                 }
                 spriteBatch.End();
+                spriteBatch.Dispose();
             }
             base.Draw(gameTime);
             // Marks that at least one frame has been shown, which lets Update start the loader

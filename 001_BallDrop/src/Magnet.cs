@@ -180,8 +180,10 @@ namespace BallDrop
                     }
 
                     // The offset to the waypoint is passed whole, so the magnet moves faster when
-                    // far away and slows as it closes in.
-                    this.UpdatePosition(gameTime, new Vector2(x, y));
+                    // far away and slows as it closes in. A magnet that has just dropped the ball
+                    // stays at its start.
+                    if (this.isHolding)
+                        this.UpdatePosition(gameTime, new Vector2(x, y));
 
                     if (this.attractedCharacter != null) //move the attracted character along with the magnet.
                     {

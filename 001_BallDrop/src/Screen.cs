@@ -278,8 +278,8 @@ namespace BallDrop
                 }
                 else
                 {
-                    if (direction > 0) { transitionPosition = 1; }
-                    else { transitionPosition = 0; }
+                    if (direction > 0) { transitionPosition = 0; }
+                    else { transitionPosition = 1; }
                 }
 
                 // Did we reach the end of the transition?
@@ -320,12 +320,12 @@ namespace BallDrop
         }
 
         /// <summary>
-        /// Inactive screens get the inactive veil; active ones get the brightness veil plus the
-        /// fade veil while transitioning.
+        /// Inactive screens get the inactive veil; active ones, and ones transitioning off, get the
+        /// brightness veil plus the fade veil while transitioning.
         /// </summary>
         public virtual void Draw(GameTime gameTime)
         {
-            if (!IsActive)
+            if (!IsActive && screenState != ScreenState.TransitionOff)
             {
                 ScreenManager.DrawInactiveVeil();
             }

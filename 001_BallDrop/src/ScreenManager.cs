@@ -281,7 +281,8 @@ namespace BallDrop
 
             if (OverlaySprites.Count > 0)
             {
-                // A fresh sprite batch is made for each frame that has overlay sprites.
+                // A fresh sprite batch is made for each frame that has overlay sprites, and disposed
+                // after it.
                 SpriteBatch spriteBatch = new SpriteBatch(GraphicsDevice);
                 if (spriteBatch != null)
                 {
@@ -302,6 +303,7 @@ namespace BallDrop
                     }
 
                     spriteBatch.End();
+                    spriteBatch.Dispose();
                 }
             }
         }
@@ -416,9 +418,13 @@ namespace BallDrop
                 screen.UnloadContent();
             }
 
-            // Clears the reference so a removed game screen cannot be returned as the active one.
+            // Clears the references so a removed screen cannot be returned as the active one.
             if (activeGameScreen == screen)
                 activeGameScreen = null;
+            if (activeScreen == screen)
+                activeScreen = null;
+            if (activeNonPopupScreen == screen)
+                activeNonPopupScreen = null;
 
             screens.Remove(screen);
         }

@@ -41,8 +41,8 @@ namespace BallDrop
             {
                 spikeType = value;
 
-                // Plays the upward animation of the new type even when SpikeDirection is Down.
-                aSprite.PlayAnimation(spikeType.ToString(), this);
+                // Plays the new type's animation in the spike's direction.
+                aSprite.PlayAnimation(spikeType.ToString() + (SpikeDirection == Direction.Down ? "Down" : ""), this);
             }
         }
 
@@ -230,7 +230,8 @@ namespace BallDrop
             }
             else
             {
-                aSprite.PlayAnimation(spikeName + "Blink", false, this);
+                // The blink names put Blink before the direction, as in ForestSpikeBlinkDown.
+                aSprite.PlayAnimation(spikeName.Insert(spikeType.ToString().Length, "Blink"), false, this);
             }
         }
         # endregion

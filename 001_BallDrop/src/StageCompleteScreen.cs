@@ -232,6 +232,9 @@ namespace BallDrop
                                 }
                                 catch (Exception e)
                                 {
+                                    // The box could not be shown, so the save is tried again on
+                                    // the next update and the box with it.
+                                    isSaved = false;
                                 }
 
                                
@@ -258,6 +261,9 @@ namespace BallDrop
                         }
                         catch (Exception e)
                         {
+                            // The notice could not be shown, so it is tried again on the next
+                            // update.
+                            isSaved = false;
                         }
                     }
                 }

@@ -150,9 +150,8 @@ namespace BallDrop
                 else
                     tileDim = new Point((int)(BossTextureDim.X * Scale), (int)(BossTextureDim.Y * Scale));
 
-                // Only the background is rebuilt here; the overlay depends on mode and is
-                // refreshed when Mode is set.
-                updateTile(true, false);
+                // The overlay is rebuilt too, since the type picks its sheet.
+                updateTile(true, true);
             }
         }
 

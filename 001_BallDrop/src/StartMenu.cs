@@ -256,10 +256,11 @@ namespace BallDrop
                             if (ScreenManager.StorageManager.StorageDevice == null ||
                                 !ScreenManager.StorageManager.StorageDevice.IsConnected)
                             {
-                                ScreenManager.StorageManager.SelectDevice(true);
-                                // IsReady is cleared while the device selector is open. Update
-                                // waits for it to become true again before it starts the game.
+                                // IsReady is cleared while the device selector is open, before
+                                // its callback can set it. Update waits for it to become true
+                                // again before it starts the game.
                                 ScreenManager.StorageManager.IsReady = false;
+                                ScreenManager.StorageManager.SelectDevice(true);
                             }
 
 
@@ -276,7 +277,13 @@ namespace BallDrop
                                         new string[] { "Continue with selected device", "Choose another device" },
                                         0, MessageBoxIcon.Error, new AsyncCallback(ScreenManager.StorageManager.HandleConfirmOverwrite), null);
                                 }
-                                catch (Exception) { }
+                                catch (Exception)
+                                {
+                                    // Without the prompt no game is started over the save, and the
+                                    // menu takes input again.
+                                    ScreenManager.StorageManager.IsReady = true;
+                                    return;
+                                }
                             }
 
 
@@ -305,8 +312,8 @@ namespace BallDrop
                             if (ScreenManager.StorageManager.StorageDevice == null ||
                                 !ScreenManager.StorageManager.StorageDevice.IsConnected)
                             {
-                                ScreenManager.StorageManager.SelectDevice(false);
                                 ScreenManager.StorageManager.IsReady = false;
+                                ScreenManager.StorageManager.SelectDevice(false);
                             }
                             // IsLoaded is cleared so that Update performs a fresh LoadSavedGame
                             // and does not act on an earlier result.

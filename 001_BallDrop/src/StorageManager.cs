@@ -65,6 +65,9 @@ namespace BallDrop
         bool alertO = false;
         public void SelectDevice(bool alertOverwrite)
         {
+            // This is set before BeginShowSelector is called, since GetDevice may run on another
+            // thread as soon as the selector closes.
+            alertO = alertOverwrite;
             try
             {
                 Object Message = "Please Select Storage Device";
@@ -74,11 +77,9 @@ namespace BallDrop
             }
             catch (Exception e)
             {
-                //do nothing
+                // No selector could be shown, so selection ends without a new device.
+                IsReady = true;
             }
-            // This is set after BeginShowSelector is called; GetDevice reads it once the selector
-            // closes.
-            alertO = alertOverwrite;
         }
 
         public void GetDevice(IAsyncResult result)
@@ -108,7 +109,10 @@ namespace BallDrop
                 }
                 catch (Exception e)
                 {
-                    //do nothing
+                    // Without the prompt the save is not overwritten: this ends as a cancelled
+                    // prompt does.
+                    storageDevice = null;
+                    IsReady = true;
                 }
             }
             else
@@ -134,11 +138,18 @@ namespace BallDrop
                 }
                 else if (XNAUtil.GuideSafetyWait(3000))
                 {
+                    // Cleared before SelectDevice starts the new selector, so IsReady stays false
+                    // until that selector's callback sets it.
+                    IsReady = false;
                     //Select a new device.
                     SelectDevice(true);
-                    // This runs after SelectDevice has only started the new selector, so IsReady
-                    // stays false until that selector's callback sets it.
-                    IsReady = false;
+                }
+                else
+                {
+                    // The Guide stayed up, so no selector can be shown: this ends as a cancelled
+                    // prompt does.
+                    storageDevice = null;
+                    IsReady = true;
                 }
             }
             else
@@ -253,6 +264,7 @@ namespace BallDrop
                     Stream stream = container.CreateFile(filename);
                     var serializer = new XmlSerializer(typeof(SaveGameData));
                     serializer.Serialize(stream, data);
+                    stream.Close();
                     container.Dispose();
                     saved = true;
                 }
@@ -334,21 +346,25 @@ namespace BallDrop
         public void RunLoad()
         {
             IAsyncResult result;
-
-            result = storageDevice.BeginOpenContainer(StorageLocationName, null, null);
-
-            result.AsyncWaitHandle.WaitOne();
-            StorageContainer container = storageDevice.EndOpenContainer(result);
-
-            result.AsyncWaitHandle.Close();
+            StorageContainer container = null;
+            FileStream stream = null;
 
             string filename = "ballguy.sav";
 
             try
             {
+                // Opened inside the try, so a device lost before or during loading ends in the
+                // error box below and the flags are still cleared.
+                result = storageDevice.BeginOpenContainer(StorageLocationName, null, null);
+
+                result.AsyncWaitHandle.WaitOne();
+                container = storageDevice.EndOpenContainer(result);
+
+                result.AsyncWaitHandle.Close();
+
                 if (container.FileExists(filename))
                 {
-                    FileStream stream = (FileStream)container.OpenFile(filename, FileMode.OpenOrCreate, FileAccess.Read);
+                    stream = (FileStream)container.OpenFile(filename, FileMode.OpenOrCreate, FileAccess.Read);
                     var serializer = new XmlSerializer(typeof(SaveGameData));
                     XmlReaderSettings readerSettings = new XmlReaderSettings();
                     // DTDs are rejected and no external resolver is used, so the file cannot pull
@@ -435,6 +451,11 @@ namespace BallDrop
                 InUse = false;
                 try
                 {
+                    // A save that fails to parse leaves its stream open until here.
+                    if (stream != null)
+                    {
+                        stream.Close();
+                    }
                     if (container != null)
                     {
                         container.Dispose();

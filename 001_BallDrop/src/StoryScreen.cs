@@ -257,10 +257,10 @@ namespace BallDrop
                     if (this.tmpCurrentWord.Equals("/r/n"))
                     {
                         // Consecutive break tokens give only one new line; a break token as the
-                        // last word would index past the end of the list.
+                        // last word leaves an empty word.
                         while (this.tmpCurrentWord.Equals("/r/n"))
                         {
-                            this.tmpCurrentWord = StoryWordList[this.currentWord];
+                            this.tmpCurrentWord = (this.currentWord < StoryWordList.Length) ? StoryWordList[this.currentWord] : "";
                             this.currentWord++;
                             // A forced break starts a new paragraph, so the first word after it is
                             // indented.

@@ -24,15 +24,15 @@ namespace BallDrop
         public string stageId = "";
         /// <summary>
         /// Each value is the first frame of that colour's row, spaced by _framesPerRow: purple 1 to
-        /// 5, green 7 to 11.
+        /// 5, green 6 to 10.
         /// </summary>
         public enum TokenColors
         {
             purple = 1,
-            green = 7,
-            pink = 13,
-            yellow = 19,
-            blue = 25,
+            green = 6,
+            pink = 11,
+            yellow = 16,
+            blue = 21,
         }
         public TokenColors TokenColor
         {
@@ -66,6 +66,8 @@ namespace BallDrop
             // colour names leave purple.
             if (additionalConfig != null)
             {
+                // The whole config string is the tip unless a tokentip entry gives one.
+                tokenTip = additionalConfig;
                 #region new
                 string[] configs = additionalConfig.Split(';');
                 foreach (string conf in configs)
@@ -96,8 +98,6 @@ namespace BallDrop
                     }
                 }
                 #endregion
-                // This replaces any tip parsed above with the whole config string.
-                tokenTip = additionalConfig;
             }
             init();
         }
@@ -187,13 +187,14 @@ namespace BallDrop
             }
         }
         /// <summary>
-        /// Rebuilds both animations for the current colour; for blue, Vanish spans frames 25 to 29.
+        /// Rebuilds both animations for the current colour as init builds them; for blue, Main spans
+        /// frames 21 to 25.
         /// </summary>
         public void updateTokenAnimation()
         {
             int state = (int)tokenColor;
-            aSprite.ReplaceAnimation(new Animation("Vanish", state, state + (_framesPerRow - 1), 100, _textureFileNames[0]));
-            aSprite.ReplaceAnimation(new Animation("Main", state, state, 1000000000, _textureFileNames[0]));
+            aSprite.ReplaceAnimation(new Animation("Vanish", state, state, 100, _textureFileNames[0]));
+            aSprite.ReplaceAnimation(new Animation("Main", state, state + (_framesPerRow - 1), 200, _textureFileNames[0]));
             aSprite.PlayAnimation("Main", this);
         }
     }

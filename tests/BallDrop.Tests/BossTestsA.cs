@@ -70,6 +70,8 @@ namespace BallDrop.Tests
 
             driver.Press(InputManager.AKey);
             StoryScreen story = driver.UntilTop<StoryScreen>();
+            // The stage is gone, and no longer counts as the active non-popup screen.
+            Assert.Null(driver.ScreenManager.ActiveNonPopupScreen);
             StoryScreenConfig config = (StoryScreenConfig)typeof(StoryScreen).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(story);
             Assert.Equal("Boss" + world + "_Post", config.id);
             driver.Press(InputManager.AKey);
@@ -129,6 +131,11 @@ namespace BallDrop.Tests
                 Assert.Same(dasher.cloudMachine, stage.MGSprites["CloudMachine"]);
                 Vector2 start = dasher.Position;
                 driver.Until(() => dasher.Position != start && dasher.cloudMachine.clouds.Count > clouds);
+
+                // A new delay retimes the two waits of the machine's cycle.
+                dasher.cloudMachine.CloudDelay = 3000;
+                Assert.Equal(1000, dasher.cloudMachine.aSprite.GetAnimation("CloudDelay1").Interval);
+                Assert.Equal(1000, dasher.cloudMachine.aSprite.GetAnimation("CloudDelay3").Interval);
 
                 // Hits count while it is not hurt; the ball then waits left of every cloud.
                 Func<Vector2> spot = () => new Vector2(dasher.Position.X - 135, dasher.Position.Y - 10);

@@ -103,6 +103,8 @@ namespace BallDrop.Tests
             using (GameDriver driver = GameDriver.Start())
             {
                 driver.ToStartMenu();
+                // A story may end on its line-break word.
+                driver.ScreenManager.Session.StoryConfigs["Story1"].storyText += " /r/n";
                 driver.Press(InputManager.AKey);
                 ThroughStoriesToLevelSelect(driver);
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace BallDrop.Tests
@@ -37,6 +38,11 @@ namespace BallDrop.Tests
 
                 Assert.Equal("stage1-2", session.getPreviousStage("stageboss1").id);
                 Assert.Null(session.getPreviousStage("stage2-1"));
+
+                // Null means the selected stage.
+                session.SelectedWorldConfig = session.WorldConfigs["World1"];
+                session.SelectedStageConfig = session.SelectedWorldConfig.stages.Last();
+                Assert.Equal("stage1-2", session.getPreviousStage(null).id);
             }
         }
 

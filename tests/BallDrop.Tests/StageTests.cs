@@ -29,6 +29,9 @@ namespace BallDrop.Tests
                 LevelSelect levelSelect = driver.ToLevelSelect();
                 GameSession session = driver.ScreenManager.Session;
 
+                // A deadly particle made off a stage has no ball to burn.
+                new DeadlyParticle(driver.ScreenManager, TextureManager.GetSinglePixelTexture(), Vector2.Zero, Vector2.Zero, 0f, 0f, Color.White, 1f, 100, 1).Update();
+
                 // A new game: the forest's stages are playable, and so is its boss tile.
                 AssertTile(session, "stage1-1", StageTile.TileMode.playable);
                 driver.Press(Keys.Right);
@@ -89,7 +92,7 @@ namespace BallDrop.Tests
                 driver.Frames(10);
                 Assert.True(ball.aFixed);
                 Assert.Equal(new Vector2(120, 200), ball.Position);
-                Assert.Equal(" 5", HudText(stage, "Boosts"));
+                Assert.Equal("x5", HudText(stage, "Boosts"));
                 Assert.Equal("0/1", HudText(stage, "Tokens"));
 
                 // One boost right: gravity bends it down through the booster pack (+2) and the
@@ -99,7 +102,7 @@ namespace BallDrop.Tests
                 Assert.False(ball.aFixed);
                 driver.Until(() => ball.IsWinning);
                 Assert.Equal(6, session.Boosts);
-                Assert.Equal(" 6", HudText(stage, "Boosts"));
+                Assert.Equal("x6", HudText(stage, "Boosts"));
                 Assert.Equal("1/1", HudText(stage, "Tokens"));
                 Assert.Contains("scroll1-1a", session.Tokens);
                 Assert.Equal("HourglassMan", ball.aSprite.CurrentAnimation.Name);
@@ -289,6 +292,26 @@ namespace BallDrop.Tests
                 driver.Until(() => !stage.MGSprites.ContainsKey(token.id));
                 Assert.Contains(stage.HUD.flyoutScrolls, scroll => scroll.id == "scroll1-1a_tip");
 
+                // A tip entry in the config is the tip, and a colour entry picks the row of frames
+                // that the token spins through.
+                Token tip = new Token(driver.ScreenManager, stage.ScreenTextures, "tip", new Vector2(-3000, -3000), 1f, 0f, true, 0.6f, "", Point.Zero, "tokentip=Boost up;color=green");
+                Assert.Equal("boost up", typeof(Token).GetField("tokenTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip));
+                Assert.Equal(new[] { 6, 10 }, new[] { tip.aSprite.GetAnimation("Main").StartingFrame, tip.aSprite.GetAnimation("Main").EndingFrame });
+                tip.TokenColor = Token.TokenColors.blue;
+                Assert.Equal(new[] { 21, 25 }, new[] { tip.aSprite.GetAnimation("Main").StartingFrame, tip.aSprite.GetAnimation("Main").EndingFrame });
+                Assert.Equal(21, tip.aSprite.GetAnimation("Vanish").EndingFrame);
+
+                // A stopped sprite keeps updating, and a run played once with no character stops
+                // at its end.
+                tip.aSprite.StopAnimation();
+                tip.aSprite.UpdateAnimation(0.25f);
+                tip.aSprite.PlayAnimation("Main", false, null);
+                for (int i = 1; i <= 8; i++)
+                {
+                    tip.aSprite.UpdateAnimation(0.25f);
+                    Assert.Equal(i >= 5, tip.aSprite.IsPlaybackComplete);
+                }
+
                 // Played again, the stage leaves the collected scroll out.
                 stage.ExitScreen();
                 StageCanvas.NewScreen(driver.ScreenManager, "again");
@@ -296,6 +319,59 @@ namespace BallDrop.Tests
                 Assert.False(stage.MGSprites.ContainsKey("scroll1-1a"));
                 Assert.Equal("1/1", HudText(stage, "Tokens"));
             }
+        }
+
+        [Fact]
+        public void ForestBlockOneTileWideStacksDownwardLizardHopsAndDownwardThornBlinks()
+        {
+            using (GameDriver driver = GameDriver.Start())
+            {
+                StageCanvas stage = LoadStage(driver, "World1", 0);
+                Block column = new Block(driver.ScreenManager, stage.ScreenTextures, "column", new Vector2(-3000, -3000), 1f, 0f, true, 0.5f, "", Point.Zero, "width=1;height=3");
+                float tile = column.ScaledCellDimensions.Y;
+                Assert.Equal(new Vector2(-3000, -3000 + tile), stage.MGSprites["column_child_2"].Position);
+                Assert.Equal(new Vector2(-3000, -3000 + 2 * tile), stage.MGSprites["column_child_3"].Position);
+
+                // A hop rises off the ground line and comes back down to it.
+                LizardHorse lizard = (LizardHorse)stage.BG2Sprites["lizard"];
+                float ground = lizard.Position.Y;
+                lizard.MakeErJump();
+                driver.Until(() => lizard.Position.Y < ground, 10);
+                driver.Until(() => lizard.Position.Y == ground, 20);
+
+                // A thorn pointing down blinks downward, and a new type keeps its direction.
+                stage = LoadStage(driver, "World1", 1);
+                Spike thorn = (Spike)stage.MGSprites["thorn4"];
+                Assert.Equal(Direction.Down, thorn.SpikeDirection);
+                thorn.handleCompletedAnimation("ForestSpikeDown");
+                Assert.Equal("ForestSpikeBlinkDown", thorn.aSprite.CurrentAnimation.Name);
+                thorn.handleCompletedAnimation("ForestSpikeBlinkDown");
+                Assert.Equal("ForestSpikeDown", thorn.aSprite.CurrentAnimation.Name);
+                thorn.Type = Spike.SpikeType.MedievalSpike;
+                Assert.Equal("MedievalSpikeDown", thorn.aSprite.CurrentAnimation.Name);
+            }
+        }
+
+        [Fact]
+        public void TextBreaksKeepEveryLineWithinTheMaximumAndImpactLineFindsEachContactSwitch()
+        {
+            string text = "aaa bbb ccc ddd eee fff ggg hhh";
+            foreach (string lines in new[] { Fonts.BreakTextIntoLines(text, 8), Fonts.BreakTextIntoLines(text, 8, 10) })
+            {
+                Assert.Equal(text, lines.Replace('\n', ' '));
+                Assert.All(lines.Split('\n'), line => Assert.True(line.Length <= 8, "line '" + line + "'"));
+            }
+
+            // Contact on the right side's three sectors, from righta to rightc.
+            Dictionary<CollisionSector, bool> sectors = new Dictionary<CollisionSector, bool>();
+            for (CollisionSector sector = CollisionSector.topleft; sector < CollisionSector.total; sector++)
+            {
+                sectors[sector] = sector >= CollisionSector.righta && sector <= CollisionSector.rightc;
+            }
+            Collision.Line line = new Collision(null).getImpactAngle(sectors);
+            Assert.Equal(new Vector2(125, 50), line.PointA);
+            Assert.Equal(new Vector2(125, 100), line.PointB);
+
         }
 
         /// <summary>
