@@ -364,13 +364,13 @@ namespace BallDrop
         /// <param name="cueName">The name of the sound cue.</param>
         public static void PlayMusic(string cueName)
         {
-            // Leaves the stack holding exactly this one name. Playing or paused music is stopped
-            // and disposed first, so the named cue restarts from the beginning even if it was the
-            // same cue.
+            // Leaves the stack holding exactly this one name. Playing, paused or finished music is
+            // stopped and disposed first, so the named cue restarts from the beginning even if it
+            // was the same cue.
             if (audioManager != null)
             {
                 // check if need to stop music
-                if (IsMusicPaused() || IsMusicPlaying())
+                if (audioManager.musicCue != null)
                     StopMusic();
 
                 // clear the music cue stack

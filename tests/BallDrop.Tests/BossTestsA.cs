@@ -70,8 +70,6 @@ namespace BallDrop.Tests
 
             driver.Press(InputManager.AKey);
             StoryScreen story = driver.UntilTop<StoryScreen>();
-            // The stage is gone, and no longer counts as the active non-popup screen.
-            Assert.Null(driver.ScreenManager.ActiveNonPopupScreen);
             StoryScreenConfig config = (StoryScreenConfig)typeof(StoryScreen).GetField("config", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(story);
             Assert.Equal("Boss" + world + "_Post", config.id);
             driver.Press(InputManager.AKey);

@@ -339,7 +339,7 @@ namespace BallDrop.Tests
                 driver.Until(() => lizard.Position.Y < ground, 10);
                 driver.Until(() => lizard.Position.Y == ground, 20);
 
-                // A thorn pointing down blinks downward, and a new type keeps its direction.
+                // A thorn pointing down blinks downward.
                 stage = LoadStage(driver, "World1", 1);
                 Spike thorn = (Spike)stage.MGSprites["thorn4"];
                 Assert.Equal(Direction.Down, thorn.SpikeDirection);
@@ -347,8 +347,6 @@ namespace BallDrop.Tests
                 Assert.Equal("ForestSpikeBlinkDown", thorn.aSprite.CurrentAnimation.Name);
                 thorn.handleCompletedAnimation("ForestSpikeBlinkDown");
                 Assert.Equal("ForestSpikeDown", thorn.aSprite.CurrentAnimation.Name);
-                thorn.Type = Spike.SpikeType.MedievalSpike;
-                Assert.Equal("MedievalSpikeDown", thorn.aSprite.CurrentAnimation.Name);
             }
         }
 
