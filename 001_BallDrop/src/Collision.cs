@@ -524,8 +524,9 @@ namespace BallDrop
 
         /// <summary>
         /// Walks the sectors in enum order and takes the first two points where contact switches on
-        /// or off; the last sector is also compared with the first, where the walk wraps around. It returns a line through the sample points of those sectors. The line stays
-        /// (0,0)-(0,0) when no switch is found.
+        /// or off; the last sector is also compared with the first, where the walk wraps around. It
+        /// returns a line through the sample points of those sectors. The line stays (0,0)-(0,0)
+        /// when no switch is found.
         /// </summary>
         public Line getImpactAngle(Dictionary<CollisionSector, bool> incBoundariesResults)
         {
