@@ -480,7 +480,7 @@ namespace BallDrop
 
             if (Texture != null)
             {
-                spriteBatch.Draw(Texture, Position+augPosition, sourceRectangle, SpriteTint, Rotation, originPoint, Scale, SpritEEffect, layerDepth);
+                spriteBatch.Draw(Texture, Position+augPosition, sourceRectangle, SpriteTint, Rotation, originPoint, Scale, SpriteEffect, layerDepth);
             }
         }
 

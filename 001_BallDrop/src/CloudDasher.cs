@@ -370,12 +370,12 @@ namespace BallDrop
                 //Set the Sprite Effects
                 if (this.Position.X < X && !movingRight)
                 {
-                    this.aSprite.SpritEEffect = SpriteEffects.None;
+                    this.aSprite.SpriteEffect = SpriteEffects.None;
                     movingRight = true;
                 }
                 else if (this.Position.X > X && movingRight)
                 {
-                    this.aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    this.aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                     movingRight = false;
                 }
 

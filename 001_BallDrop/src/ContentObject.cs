@@ -28,7 +28,7 @@ namespace BallDrop
         /// <summary>
         /// Custom content reader for reading objects in an external format
         /// </summary>
-        public class ContentObjectrReader : ContentTypeReader<ContentObject>
+        public class ContentObjectReader : ContentTypeReader<ContentObject>
         {
             /// <summary>
             /// This reader only decorates an instance that already exists. It never creates one, so

@@ -10,14 +10,14 @@ namespace BallDrop
     /// </summary>
     public class DeadlyParticle : Particle
     {
-        public Rectangle CollisionRectanlge;
+        public Rectangle CollisionRectangle;
 
         BallGuy ballGuy;
         public DeadlyParticle(ScreenManager sManager, Texture2D texture, Vector2 position, Vector2 velocity, float angle, float angularVel, Color color, float size, int ttl, int fadeAmount)
             : base(sManager, texture, position, velocity, angle, angularVel, color, size, ttl, fadeAmount)
         {
             // The box keeps the texture's size; only its position follows the particle in Update.
-            CollisionRectanlge = new Rectangle((int)Position.X, (int)Position.Y, texture.Bounds.Width, texture.Bounds.Height);
+            CollisionRectangle = new Rectangle((int)Position.X, (int)Position.Y, texture.Bounds.Width, texture.Bounds.Height);
 
             if (screenManager.ActiveNonPopupScreen != null && screenManager.ActiveNonPopupScreen is GameScreen)
             {
@@ -33,10 +33,10 @@ namespace BallDrop
             // GameScreen has no ball to burn.
             if (ballGuy != null && ballGuy.Collidable)
             {
-                this.CollisionRectanlge.X = (int)Position.X;
-                this.CollisionRectanlge.Y = (int)Position.Y;
+                this.CollisionRectangle.X = (int)Position.X;
+                this.CollisionRectangle.Y = (int)Position.Y;
 
-                if (this.CollisionRectanlge.Intersects(ballGuy.CollisionRectangle))
+                if (this.CollisionRectangle.Intersects(ballGuy.CollisionRectangle))
                 {
                     ballGuy.killCharacter((GameScreen)screenManager.ActiveNonPopupScreen, BallGuy.DeathType.burn);
                 }

@@ -107,7 +107,7 @@ namespace BallDrop
             {
                 if (flyingLeft)
                 {
-                    aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 }
                 // The eagle moves only through Update's fixed step, so physics has to stay off or
                 // it would also be moved by velocity.
@@ -175,7 +175,7 @@ namespace BallDrop
                     flyingLeft = false;
                     // The sprite art faces right, so the flip is set to match the current
                     // direction.
-                    aSprite.SpritEEffect = SpriteEffects.None;
+                    aSprite.SpriteEffect = SpriteEffects.None;
                 }
                 else
                 {
@@ -187,7 +187,7 @@ namespace BallDrop
                 if (Position.X >= maxX)
                 {
                     flyingLeft = true;
-                    aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 }
                 else
                 {

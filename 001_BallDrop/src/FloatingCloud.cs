@@ -186,7 +186,7 @@ namespace BallDrop
 
                 if (FlipCloud)
                 {
-                    this.aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    this.aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 }
 
                 applyPhysics = false;

@@ -141,7 +141,7 @@ namespace BallDrop
             {
                 if (!flyingLeft)
                 {
-                    aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 }
                 applyPhysics = false;
                 // Five two-frame color variants, each at 100 ms per frame. "Flying" + carColorIdx
@@ -206,7 +206,7 @@ namespace BallDrop
                         isFlying = false;
                         flyingLeft = false;
                         aSprite.PlayAnimation("Waiting", true, this);
-                        aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                        aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                         // Next(minY, maxY) excludes maxY, so the height falls in 25..299 with the
                         // defaults.
                         aSprite.position.Y = ScreenManager.randomizer.Next(minY, maxY);
@@ -224,7 +224,7 @@ namespace BallDrop
                         isFlying = false;
                         flyingLeft = true;
                         aSprite.PlayAnimation("Waiting", true, this);
-                        aSprite.SpritEEffect = SpriteEffects.None;
+                        aSprite.SpriteEffect = SpriteEffects.None;
                         aSprite.position.Y = ScreenManager.randomizer.Next(minY, maxY);
                         carColorIdx = ScreenManager.randomizer.Next(1, 6);
                     }

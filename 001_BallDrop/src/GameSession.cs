@@ -167,13 +167,13 @@ namespace BallDrop
         public WorldConfig getNextWorld (string id)
         {
             List <WorldConfig> worldConfigList = new List <WorldConfig>(WorldConfigs.Values);
-            IOrderedEnumerable<WorldConfig> SORTEDWorldCONFIG = worldConfigList.OrderBy(w => w.worldOrder);
+            IOrderedEnumerable<WorldConfig> sortedWorldConfigs = worldConfigList.OrderBy(w => w.worldOrder);
             bool grabNext = false;
             if (id == null)
             {
                 id = SelectedWorldConfig.id;
             }
-            foreach (WorldConfig worldConfig in SORTEDWorldCONFIG)
+            foreach (WorldConfig worldConfig in sortedWorldConfigs)
             {
                 if (grabNext)
                 {
@@ -187,20 +187,20 @@ namespace BallDrop
             worldConfigList = null;
 
 
-            SORTEDWorldCONFIG = null;
+            sortedWorldConfigs = null;
             return null;
         }
         public WorldConfig getPreviousWorld(string id)
         {
             List<WorldConfig> worldConfigList = new List<WorldConfig>(WorldConfigs.Values);
-            IOrderedEnumerable<WorldConfig> SORTEDWorldCONFIG = worldConfigList.OrderBy(w => w.worldOrder);
+            IOrderedEnumerable<WorldConfig> sortedWorldConfigs = worldConfigList.OrderBy(w => w.worldOrder);
             // Returns null both for the first world and for an unknown id.
             WorldConfig prev = null;
             if (id == null)
             {
                 id = SelectedWorldConfig.id;
             }
-            foreach (WorldConfig worldConfig in SORTEDWorldCONFIG)
+            foreach (WorldConfig worldConfig in sortedWorldConfigs)
             {
                 if (worldConfig.id.Equals(id))
                 {
@@ -211,7 +211,7 @@ namespace BallDrop
             worldConfigList = null;
 
 
-            SORTEDWorldCONFIG = null;
+            sortedWorldConfigs = null;
             return null;
         }
         /// <summary>
@@ -221,12 +221,12 @@ namespace BallDrop
         public StageConfig getNextStage(string id)
         {
             List<WorldConfig> worldConfigList = new List<WorldConfig>(WorldConfigs.Values);
-            IOrderedEnumerable<WorldConfig> SORTEDWorldCONFIG = worldConfigList.OrderBy(w => w.worldOrder);
+            IOrderedEnumerable<WorldConfig> sortedWorldConfigs = worldConfigList.OrderBy(w => w.worldOrder);
             bool grabNext = false;
 
             if (id != null)
             {
-                foreach (WorldConfig worldConfig in SORTEDWorldCONFIG)
+                foreach (WorldConfig worldConfig in sortedWorldConfigs)
                 {
                     foreach (StageConfig stageConfig in worldConfig.stages)
                     {
@@ -243,13 +243,13 @@ namespace BallDrop
             }
             worldConfigList = null;
 
-            SORTEDWorldCONFIG = null;
+            sortedWorldConfigs = null;
             return null;
         }
         public StageConfig getPreviousStage(string id)
         {
             List<WorldConfig> worldConfigList = new List<WorldConfig>(WorldConfigs.Values);
-            IOrderedEnumerable<WorldConfig> SORTEDWorldCONFIG = worldConfigList.OrderBy(w => w.worldOrder);
+            IOrderedEnumerable<WorldConfig> sortedWorldConfigs = worldConfigList.OrderBy(w => w.worldOrder);
             StageConfig prev;
             if (id == null)
             {
@@ -258,7 +258,7 @@ namespace BallDrop
             }
 
             
-            foreach (WorldConfig worldConfig in SORTEDWorldCONFIG)
+            foreach (WorldConfig worldConfig in sortedWorldConfigs)
             {
                 // prev is reset for each world, so a world's first stage returns null rather than
                 // the previous world's last stage.
@@ -279,7 +279,7 @@ namespace BallDrop
             worldConfigList = null;
 
 
-            SORTEDWorldCONFIG = null;
+            sortedWorldConfigs = null;
             return null;
         }
 

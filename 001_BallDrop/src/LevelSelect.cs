@@ -96,16 +96,16 @@ namespace BallDrop
             {
                 session.SelectedWorldConfig = world;
 
-                // tILUnlock decides whether the first row of this world starts playable.
-                bool tILUnlock = false;
+                // worldUnlocked decides whether the first row of this world starts playable.
+                bool worldUnlocked = false;
                 WorldConfig prevWorld = session.getPreviousWorld(null);
                 if (prevWorld == null)
                 {
-                    tILUnlock = true;
+                    worldUnlocked = true;
                 }
                 else if (session.CompletedWorlds.Contains(prevWorld.id))
                 {
-                    tILUnlock = true;
+                    worldUnlocked = true;
                 }
 
                 // resetScreen clears the session tile selection and both arrow modes before the
@@ -184,7 +184,7 @@ namespace BallDrop
                 bool firstTile = true;
                 // preUnlocked carries row-by-row unlocking. It starts true only when this world is
                 // the first world or the previous world is in CompletedWorlds.
-                bool preUnlocked = tILUnlock;
+                bool preUnlocked = worldUnlocked;
                 bool playable = false;
                 bool bossSpot = false, nowBoss = false;
 

@@ -113,7 +113,7 @@ namespace BallDrop
                 // The sprite faces left by default, so it is flipped when it starts out moving
                 // right.
                 if (!flyingLeft)
-                    aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
 
                 applyPhysics = false;
 
@@ -227,7 +227,7 @@ namespace BallDrop
                     if(this.Position.X <= minX)
                     {
                         flyingLeft = false;
-                        aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                        aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                     }
                     else
                         aSprite.position.X -= 15f;                    
@@ -237,7 +237,7 @@ namespace BallDrop
                     if(this.Position.X >= maxX)
                     {
                         flyingLeft = true;
-                        aSprite.SpritEEffect = SpriteEffects.None;
+                        aSprite.SpriteEffect = SpriteEffects.None;
                     }
                     else
                         aSprite.position.X += 15f;                    

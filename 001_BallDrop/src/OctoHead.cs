@@ -96,7 +96,7 @@ namespace BallDrop
                                                        "dummyArm2",
                                                        new Vector2(Position.X + 70 + OctoArmDummy._cellDimensions.X/2, 500),
                                                        1, 0, true, 0.9f);
-                dummy2.aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                dummy2.aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 this.gameScreen.MGSprites[dummy2.id] = dummy2;
 
                 OctoArmDummy dummy1 = new OctoArmDummy(this.screenManager, this.textureManager,

@@ -181,21 +181,21 @@ namespace BallDrop
             {
                 // Each layer is copied to a list and sorted by ZIndex, so draw order comes from
                 // ZIndex and not from dictionary order.
-                List<Character> BGsprites = new List<Character>(BGSprites.Values);
-                IOrderedEnumerable<Character> SORTEDBGSprites = BGsprites.OrderBy(sprite => sprite.ZIndex);
-                foreach (Character sprite in SORTEDBGSprites)
+                List<Character> sprites = new List<Character>(BGSprites.Values);
+                IOrderedEnumerable<Character> sortedSprites = sprites.OrderBy(sprite => sprite.ZIndex);
+                foreach (Character sprite in sortedSprites)
                 {
                     sprite.Draw(spriteBatch, 1);
                 }
-                BGsprites = null;
-                SORTEDBGSprites = null;
+                sprites = null;
+                sortedSprites = null;
 
                 List<MenuItem> menuItems = new List<MenuItem>(MenuItems.Values);
-                IOrderedEnumerable<MenuItem> SORTEDItems = menuItems.OrderBy(mItem => mItem.ZIndex);
+                IOrderedEnumerable<MenuItem> sortedItems = menuItems.OrderBy(mItem => mItem.ZIndex);
                 // i counts the sorted position, so the highlighted row is the one whose ZIndex
                 // order equals selectMenuIndex.
                 int i = 0;
-                foreach (MenuItem item in SORTEDItems)
+                foreach (MenuItem item in sortedItems)
                 {
                     if (i == selectMenuIndex)
                     {
@@ -212,27 +212,27 @@ namespace BallDrop
                     i++;
                 }
                 menuItems = null;
-                SORTEDItems = null;
+                sortedItems = null;
                 List<Text> mtexts = new List<Text>(Texts.Values);
-                IOrderedEnumerable<Text> SORTEDTexts = mtexts.OrderBy(mText => mText.ZIndex);
-                foreach (Text text in SORTEDTexts)
+                IOrderedEnumerable<Text> sortedTexts = mtexts.OrderBy(mText => mText.ZIndex);
+                foreach (Text text in sortedTexts)
                 {
                     text.Draw(spriteBatch, 1);
                 }
                 mtexts = null;
-                SORTEDTexts = null;
+                sortedTexts = null;
 
                 
                 // Foreground sprites are drawn last so the button hint sits above the panel and
                 // the menu items.
-                BGsprites = new List<Character>(FGSprites.Values);
-                SORTEDBGSprites = BGsprites.OrderBy(sprite => sprite.ZIndex);
-                foreach (Character sprite in SORTEDBGSprites)
+                sprites = new List<Character>(FGSprites.Values);
+                sortedSprites = sprites.OrderBy(sprite => sprite.ZIndex);
+                foreach (Character sprite in sortedSprites)
                 {
                     sprite.Draw(spriteBatch, 1);
                 }
-                BGsprites = null;
-                SORTEDBGSprites = null;
+                sprites = null;
+                sortedSprites = null;
 
                 
                 // The batch ends before base.Draw, so the base class draws in its own batch.

@@ -30,11 +30,11 @@ namespace BallDrop
                 leftToRight = value;
                 if (leftToRight == true)
                 {
-                    aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 }
                 else
                 {
-                    aSprite.SpritEEffect = SpriteEffects.None;
+                    aSprite.SpriteEffect = SpriteEffects.None;
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace BallDrop
                 if (Position.X > widthToWatch - 250)
                 {
                     LeftToRight = false;
-                    aSprite.SpritEEffect = SpriteEffects.None;
+                    aSprite.SpriteEffect = SpriteEffects.None;
                 }
                 else
                 {
@@ -257,7 +257,7 @@ namespace BallDrop
                 if (Position.X < -widthToWatch + 400)
                 {
                     LeftToRight = true;
-                    aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                    aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                 }
                 else
                 {

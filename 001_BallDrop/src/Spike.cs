@@ -131,11 +131,11 @@ namespace BallDrop
                     // changes when the ball is absent.
                     if (this.Position.X > playerX)
                     {
-                        aSprite.SpritEEffect = SpriteEffects.FlipHorizontally;
+                        aSprite.SpriteEffect = SpriteEffects.FlipHorizontally;
                     }
                     else
                     {
-                        aSprite.SpritEEffect = SpriteEffects.None;
+                        aSprite.SpriteEffect = SpriteEffects.None;
                     }
                 }
             }

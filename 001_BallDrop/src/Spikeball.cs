@@ -110,11 +110,11 @@ namespace BallDrop
                     float MCPos = gameScreen.MGSprites[BallDrop.MainCharID].Position.X;
                     if (this.Position.X > MCPos)
                     {
-                        this.aSprite.SpritEEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally;
+                        this.aSprite.SpriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.FlipHorizontally;
                     }
                     else
                     {
-                        this.aSprite.SpritEEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.None;
+                        this.aSprite.SpriteEffect = Microsoft.Xna.Framework.Graphics.SpriteEffects.None;
                     }
                 }
             }

@@ -35,7 +35,7 @@ namespace BallDrop
         private string textureFN;
         private float scale = 1;
 
-        public SpriteEffects SpritEEffect
+        public SpriteEffects SpriteEffect
         {
             set
             {

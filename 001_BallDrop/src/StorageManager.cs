@@ -401,11 +401,11 @@ namespace BallDrop
                         try
                         {
                             String saveNotFound = "No Save File Found";
-                            String nnSaveFileMsg = "No saved game was found to continue.  Starting a new game.";
+                            String noSaveFileMsg = "No saved game was found to continue.  Starting a new game.";
                             string[] buttons = { "BUMMER" };
 
                             // Show the message box.
-                            Guide.BeginShowMessageBox(saveNotFound, nnSaveFileMsg, buttons, 0, MessageBoxIcon.Error, null, null);
+                            Guide.BeginShowMessageBox(saveNotFound, noSaveFileMsg, buttons, 0, MessageBoxIcon.Error, null, null);
 
                         }
                         catch (Exception e)
