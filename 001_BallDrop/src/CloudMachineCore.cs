@@ -115,23 +115,23 @@ namespace BallDrop
         {
             bool incomingCollided = false;
 
-            // currentHealth counts hits taken, starting at 0. Once it reaches 3 the core ignores
-            // the ball and returns false, so it can no longer be bounced off.
-            if (currentHealth < 3 && incCharacter is BallGuy)
+            // hitsTaken starts at 0. Once it reaches 3 the core ignores the ball and returns false,
+            // so it can no longer be bounced off.
+            if (hitsTaken < 3 && incCharacter is BallGuy)
             {
                 AudioManager.PlaySound(AudioManager._Sound_Machine_Hit);
                 incomingCollided = true;
-                currentHealth++;
+                hitsTaken++;
 
-                if (currentHealth == 1)
+                if (hitsTaken == 1)
                 {
                     aSprite.PlayAnimation("TwoThirdsHealth", this);
                 }
-                else if (currentHealth == 2)
+                else if (hitsTaken == 2)
                 {
                     aSprite.PlayAnimation("OneThirdHealth", this);
                 }
-                else if (currentHealth == 3)
+                else if (hitsTaken == 3)
                 {
                     aSprite.PlayAnimation("Broken", this);
                     // The broken core stops colliding and the parent machine is switched off.
@@ -158,7 +158,7 @@ namespace BallDrop
 
         private GameScreen gameScreen;
 
-        private int currentHealth = 0;
+        private int hitsTaken = 0;
 
         #endregion
     }

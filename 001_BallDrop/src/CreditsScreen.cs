@@ -353,8 +353,8 @@ namespace BallDrop
 
             // Backgrounds are drawn first, then the full-screen tint, so only the story picture is
             // dimmed. Everything drawn afterwards stays at full brightness.
-            var backgroundc = new List<Character>(BGSprites.Values);
-            foreach (Character c in backgroundc.OrderBy(sprite => sprite.ZIndex)){
+            var backgrounds = new List<Character>(BGSprites.Values);
+            foreach (Character c in backgrounds.OrderBy(sprite => sprite.ZIndex)){
                 c.Draw(spriteBatch, 1);
             }
 
@@ -365,14 +365,14 @@ namespace BallDrop
                     ScreenManager.GraphicsDevice.Viewport.Height),
                 shaderTint);
 
-            var menuItemsl = new List<MenuItem>(MenuItems.Values);
-            foreach (MenuItem menItem in menuItemsl.OrderBy(menuItem => menuItem.ZIndex))
+            var menuItems = new List<MenuItem>(MenuItems.Values);
+            foreach (MenuItem menItem in menuItems.OrderBy(menuItem => menuItem.ZIndex))
             {
                 menItem.Draw(spriteBatch, 1);
             }
 
-            var textsl = new List<Text>(ScrollingTexts);
-            foreach (Text text in textsl.OrderBy(t => t.ZIndex))
+            var texts = new List<Text>(ScrollingTexts);
+            foreach (Text text in texts.OrderBy(t => t.ZIndex))
             {
                 text.Draw(spriteBatch, 1);
             }
@@ -392,8 +392,8 @@ namespace BallDrop
             {
                 checkbox.Draw(spriteBatch, 1);
             }
-            textsl = new List<Text>(Texts.Values);
-            foreach (Text text in textsl.OrderBy(t => t.ZIndex))
+            texts = new List<Text>(Texts.Values);
+            foreach (Text text in texts.OrderBy(t => t.ZIndex))
             {
                 text.Draw(spriteBatch, 1);
             }
@@ -453,27 +453,27 @@ namespace BallDrop
 
                 String lineText = CreditsLines.ElementAt(CreditsLineIdx);
 
-                SpriteFont fontID;
+                SpriteFont font;
                 Text t;
                 if (lineText.StartsWith("{Title}"))
                 {
                     // remove the style type
                     lineText = lineText.Replace("{Title}", "");
 
-                    fontID = Fonts.HeaderFont;
+                    font = Fonts.HeaderFont;
 
                     t = new Text(ScreenManager, "CreditsLine" + CreditsLineIdx,
-                    lineText, CreditsStartingPosition, Color.White, fontID, 0, 1);
+                    lineText, CreditsStartingPosition, Color.White, font, 0, 1);
                 }
                 else
                 {
                     //break the lines
-                    fontID = Fonts.SubHeaderFont;
+                    font = Fonts.SubHeaderFont;
 
                     lineText = Fonts.BreakTextIntoLines(lineText, Fonts.SubHeaderFont, 400);
 
                     t = new Text(ScreenManager, "CreditsLine" + CreditsLineIdx,
-                    lineText, CreditsStartingPosition, Color.White, fontID, 0, 1);
+                    lineText, CreditsStartingPosition, Color.White, font, 0, 1);
                 }
 
                 t.Alignment = Fonts.Alignment._Left;

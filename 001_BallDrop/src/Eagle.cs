@@ -40,14 +40,14 @@ namespace BallDrop
                     {
                         if (configPiece.ToLower().StartsWith("minx"))
                         {
-                            string[] minXConfigPices = configPiece.Split('=');
-                            if (minXConfigPices.Length > 1)
+                            string[] minXConfigPieces = configPiece.Split('=');
+                            if (minXConfigPieces.Length > 1)
                             {
                                 try
                                 {
                                     // Only whole numbers parse; a value such as "12.5" throws and
                                     // is ignored, leaving minX at -100.
-                                    minX = (int)int.Parse(minXConfigPices[1]);
+                                    minX = (int)int.Parse(minXConfigPieces[1]);
                                 }
                                 catch (Exception)
                                 {
@@ -57,12 +57,12 @@ namespace BallDrop
                         }
                         if (configPiece.ToLower().StartsWith("maxx"))
                         {
-                            string[] maxXConfigPices = configPiece.Split('=');
-                            if (maxXConfigPices.Length > 1)
+                            string[] maxXConfigPieces = configPiece.Split('=');
+                            if (maxXConfigPieces.Length > 1)
                             {
                                 try
                                 {
-                                    maxX = (int)int.Parse(maxXConfigPices[1]);
+                                    maxX = (int)int.Parse(maxXConfigPieces[1]);
                                 }
                                 catch (Exception)
                                 {
@@ -75,12 +75,12 @@ namespace BallDrop
                         // to flip the sprite, so the flag has to be parsed before init() runs.
                         if (configPiece.ToLower().StartsWith("goingleft"))
                         {
-                            string[] maxXConfigPices = configPiece.Split('=');
-                            if (maxXConfigPices.Length > 1)
+                            string[] goingLeftConfigPieces = configPiece.Split('=');
+                            if (goingLeftConfigPieces.Length > 1)
                             {
                                 try
                                 {
-                                    flyingLeft = bool.Parse(maxXConfigPices[1]);
+                                    flyingLeft = bool.Parse(goingLeftConfigPieces[1]);
                                 }
                                 catch (Exception)
                                 {

@@ -163,12 +163,12 @@ namespace BallDrop
 				shaderControl.AddExcludeId(tempPrincess.id);
 
 				// Cauldrons
-				int cauldrons = 3;
+				int lastCauldronIndex = 3;
 				bool isInFront = true;
 				
 				// Uses <=, so this places four cauldrons (i = 0..3), spaced 275 apart starting at
 				// X 185: 185, 460, 735, 1010.
-				for (int i = 0; i <= cauldrons; i++)
+				for (int i = 0; i <= lastCauldronIndex; i++)
 				{
 					int yOffset = 60;
 					if (isInFront) yOffset = 100;

@@ -25,10 +25,9 @@ namespace BallDrop
         float elapsedBurnTime;
         int burnTime = 12000; // 12 seconds
         /// <summary>
-        /// isActive means the barrel can be lit; it is cleared on lighting and set again only when
-        /// the GoingOut animation triggers.
+        /// canBeLit is cleared on lighting and set again only when the GoingOut animation triggers.
         /// </summary>
-        bool isActive = true;
+        bool canBeLit = true;
 
         public FireBarrel(ScreenManager screenManager, TextureManager textureManager, string name, Vector2 Position,
             float scale, float rotation, bool collidable, float zIdx, string textureName, Point dimensions, string additionalConfig)
@@ -76,21 +75,21 @@ namespace BallDrop
 
         public bool handleCollision(GameScreen gameScreen, Vector2 resultingVelocity, Character incCharacter, string contactRegions)
         {
-            string tmpcontactRegions = contactRegions.ToLower();
+            string lowerContactRegions = contactRegions.ToLower();
 
             if (incCharacter is BallGuy)
             {
 
-                if (this.isActive)
+                if (this.canBeLit)
                 {
                     AudioManager.PlaySound(AudioManager._Sound_Fire_Can_Hit);
                     aSprite.PlayAnimation("LightingUp", false, this);
-                    this.isActive = false;
+                    this.canBeLit = false;
                 }
                 else if (this.isLit)
                 {
                     // Only contact from above kills while lit; hits from the side just bounce.
-                    if (tmpcontactRegions.Contains("top") || tmpcontactRegions.Contains("ta"))
+                    if (lowerContactRegions.Contains("top") || lowerContactRegions.Contains("ta"))
                     {
                         BallGuy incCharAsBallGuy = (BallGuy)incCharacter;
                         incCharAsBallGuy.killCharacter(gameScreen, this.deathType, this.deathText);
@@ -108,7 +107,7 @@ namespace BallDrop
             float newXVelocity = incCharacter.Velocity.X;
             // A left contact sends the character left at 100 or more, a right contact sends it
             // right at 100 or more.
-            if (tmpcontactRegions.Contains("left"))
+            if (lowerContactRegions.Contains("left"))
             {
                 newXVelocity *= -1;
                 if (newXVelocity > -100)
@@ -116,7 +115,7 @@ namespace BallDrop
                     newXVelocity = -100;
                 }
             }
-            else if (tmpcontactRegions.Contains("right"))
+            else if (lowerContactRegions.Contains("right"))
             {
                 newXVelocity *= -1;
                 if (newXVelocity < 100)
@@ -140,7 +139,7 @@ namespace BallDrop
                 {
                     shader.DecreaseShade();
                 }
-                isActive = true;
+                canBeLit = true;
                 AudioManager.PlaySound(AudioManager._Sound_Fire_Can_Unlit);
             }
         }

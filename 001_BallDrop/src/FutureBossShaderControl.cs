@@ -71,39 +71,39 @@ namespace BallDrop
 
                 // All five layers get the same grey tint; excluded ids keep whatever tint they
                 // already had.
-                foreach (Character someNormal in gameScreen.BG2Sprites.Values) // It gets the character of each Tile
+                foreach (Character character in gameScreen.BG2Sprites.Values) // It gets the character of each Tile
                 {
-                    if (!ExcludedIDs.Contains(someNormal.id))
+                    if (!ExcludedIDs.Contains(character.id))
                     {
-                        someNormal.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
+                        character.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
                     }
                 }
-                foreach (Character someNormal in gameScreen.BG1Sprites.Values) // It gets the character of each Tile
+                foreach (Character character in gameScreen.BG1Sprites.Values) // It gets the character of each Tile
                 {
-                    if (!ExcludedIDs.Contains(someNormal.id))
+                    if (!ExcludedIDs.Contains(character.id))
                     {
-                        someNormal.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
+                        character.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
                     }
                 }
-                foreach (Character someNormal in gameScreen.BG0Sprites.Values) // It gets the character of each Tile
+                foreach (Character character in gameScreen.BG0Sprites.Values) // It gets the character of each Tile
                 {
-                    if (!ExcludedIDs.Contains(someNormal.id))
+                    if (!ExcludedIDs.Contains(character.id))
                     {
-                        someNormal.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
+                        character.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
                     }
                 }
-                foreach (Character someNormal in gameScreen.MGSprites.Values) // It gets the character of each Tile
+                foreach (Character character in gameScreen.MGSprites.Values) // It gets the character of each Tile
                 {
-                    if (!ExcludedIDs.Contains(someNormal.id))
+                    if (!ExcludedIDs.Contains(character.id))
                     {
-                        someNormal.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
+                        character.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
                     }
                 }
-                foreach (Character someNormal in gameScreen.FGSprites.Values) // It gets the character of each Tile
+                foreach (Character character in gameScreen.FGSprites.Values) // It gets the character of each Tile
                 {
-                    if (!ExcludedIDs.Contains(someNormal.id))
+                    if (!ExcludedIDs.Contains(character.id))
                     {
-                        someNormal.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
+                        character.aSprite.SpriteTint = new Color(colorShade, colorShade, colorShade, 255);
                     }
                 }
 
@@ -119,43 +119,43 @@ namespace BallDrop
         {
             int colorShade = getColorShade();
 
-            foreach (Character someNormal in gameScreen.BG2Sprites.Values) // It gets the character of each Tile
+            foreach (Character character in gameScreen.BG2Sprites.Values) // It gets the character of each Tile
             {
-                if (someNormal.id.Equals(characterID))
+                if (character.id.Equals(characterID))
                 {
-                    someNormal.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
                     return;
                 }
             }
-            foreach (Character someNormal in gameScreen.BG1Sprites.Values) // It gets the character of each Tile
+            foreach (Character character in gameScreen.BG1Sprites.Values) // It gets the character of each Tile
             {
-                if (someNormal.id.Equals(characterID))
+                if (character.id.Equals(characterID))
                 {
-                    someNormal.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
                     return;
                 }
             }
-            foreach (Character someNormal in gameScreen.BG0Sprites.Values) // It gets the character of each Tile
+            foreach (Character character in gameScreen.BG0Sprites.Values) // It gets the character of each Tile
             {
-                if (someNormal.id.Equals(characterID))
+                if (character.id.Equals(characterID))
                 {
-                    someNormal.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
                     return;
                 }
             }
-            foreach (Character someNormal in gameScreen.MGSprites.Values) // It gets the character of each Tile
+            foreach (Character character in gameScreen.MGSprites.Values) // It gets the character of each Tile
             {
-                if (someNormal.id.Equals(characterID))
+                if (character.id.Equals(characterID))
                 {
-                    someNormal.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
                     return;
                 }
             }
-            foreach (Character someNormal in gameScreen.FGSprites.Values) // It gets the character of each Tile
+            foreach (Character character in gameScreen.FGSprites.Values) // It gets the character of each Tile
             {
-                if (someNormal.id.Equals(characterID))
+                if (character.id.Equals(characterID))
                 {
-                    someNormal.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
                     return;
                 }
             }

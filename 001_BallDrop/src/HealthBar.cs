@@ -222,12 +222,12 @@ namespace BallDrop
             // above one third is gold, the rest red. With a max of 100 the third is 33, so 67 and
             // up is green, 34 to 66 gold, 33 and below red. A max below 3 makes the third 0, so
             // any positive health stays green.
-            int stateHeight = maxHealth / 3;
-            if (currentHealth > (stateHeight * 2))
+            int healthThird = maxHealth / 3;
+            if (currentHealth > (healthThird * 2))
             {
                 fullHealthBarColor = Color.DarkGreen;
             }
-            else if (currentHealth > stateHeight)
+            else if (currentHealth > healthThird)
             {
                 fullHealthBarColor = Color.Gold;
             }
@@ -275,11 +275,11 @@ namespace BallDrop
         /// </summary>
         private void rebuildHealthBar()
         {
-            RenderTarget2D healthBarBackGround = new RenderTarget2D(this.ScreenManager.GraphicsDevice, HealthBarBackground.Width, HealthBarBackground.Height);
+            RenderTarget2D healthBarTarget = new RenderTarget2D(this.ScreenManager.GraphicsDevice, HealthBarBackground.Width, HealthBarBackground.Height);
             // The flag is set for the duration of the off-screen render and cleared right after
             // the target is released; both must stay paired.
             this.ScreenManager.RenderTargetInUse = true;
-            this.ScreenManager.GraphicsDevice.SetRenderTarget(healthBarBackGround);
+            this.ScreenManager.GraphicsDevice.SetRenderTarget(healthBarTarget);
             // Cleared to fully transparent so areas the sprites do not cover stay see-through when
             // the image is drawn over the background.
             this.ScreenManager.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
@@ -314,9 +314,9 @@ namespace BallDrop
                 {
                     HealthBarTexture.Dispose();
                 }
-                HealthBarTexture = healthBarBackGround;
+                HealthBarTexture = healthBarTarget;
 
-                healthBarBackGround = null;
+                healthBarTarget = null;
             }
 
         }

@@ -186,7 +186,7 @@ namespace BallDrop
                 // the first world or the previous world is in CompletedWorlds.
                 bool preUnlocked = worldUnlocked;
                 bool playable = false;
-                bool bossSpot = false, nowBoss = false;
+                bool bossSpot = false, rowEnded = false;
 
                 StageConfig boss = null;
                 StageConfig firstTileConfig = null;
@@ -216,14 +216,14 @@ namespace BallDrop
 
                         // The row wraps after numberPerRow tiles. For example with 3 per row,
                         // tiles 0, 1 and 2 fill a row, and after tile 2 the next position moves
-                        // down one tile height. nowBoss marks that a row has just ended.
+                        // down one tile height. rowEnded marks that a row has just ended.
                         if (currentRow >= (world.numberPerRow - 1))
                         {
                             currentRow = 0;
                             totalRowCount++;
                             currentPos.X = reset.X;
                             currentPos.Y += current.TileDim.Y;
-                            nowBoss = true;
+                            rowEnded = true;
                         }
                         else
                         {
@@ -286,7 +286,7 @@ namespace BallDrop
                         // Unlock rule at each row end. The next row is playable only if at least
                         // one stage in the row just finished is completed. playable resets so that
                         // each row is judged separately.
-                        if (nowBoss)
+                        if (rowEnded)
                         {
                             preUnlocked = false;
                             if (playable)
@@ -294,7 +294,7 @@ namespace BallDrop
                                 preUnlocked = true;
                                 playable = false;
                             }
-                            nowBoss = false;
+                            rowEnded = false;
                         }
                     }
                 }
@@ -485,9 +485,9 @@ namespace BallDrop
 
                                 if (session.SelectedStageConfig.preStoryScreens.Count > 0)
                                 {
-                                    foreach (string temp in session.SelectedStageConfig.preStoryScreens)
+                                    foreach (string storyId in session.SelectedStageConfig.preStoryScreens)
                                     {
-                                        StoryScreenConfig config = ScreenManager.Session.StoryConfigs[temp];
+                                        StoryScreenConfig config = ScreenManager.Session.StoryConfigs[storyId];
                                         if (config != null)
                                         {
                                             StoryScreen.NewScreen(ScreenManager, config);
@@ -729,30 +729,30 @@ namespace BallDrop
             Color defaultColor = Color.LawnGreen;
             Color tokenCountColor = Color.DodgerBlue;
             Color modeColor = Color.Green;
-            float defaultdepth = 0;
-            float defaultrot = 1;
+            float defaultRotation = 0;
+            float defaultScale = 1;
             Text worldNameText = new Text(ScreenManager, "WorldNameText", session.SelectedWorldConfig.name,
-                    defaultPos, defaultColor, Fonts.GreenScreenFont, defaultdepth, defaultrot);
+                    defaultPos, defaultColor, Fonts.GreenScreenFont, defaultRotation, defaultScale);
             worldNameText.Alignment = Fonts.Alignment._Left;
 
             Text stageNameText = new Text(ScreenManager, "StageNameText", "",
-                    defaultPos, defaultColor, Fonts.GreenScreenFont, defaultdepth, defaultrot);
+                    defaultPos, defaultColor, Fonts.GreenScreenFont, defaultRotation, defaultScale);
             stageNameText.Alignment = Fonts.Alignment._Left;
 
             Text stageModeText1 = new Text(ScreenManager, "StageModeText", "",
-                    defaultPos, modeColor, Fonts.GreenScreenFont, defaultdepth, defaultrot);
+                    defaultPos, modeColor, Fonts.GreenScreenFont, defaultRotation, defaultScale);
             stageModeText1.Alignment = Fonts.Alignment._Left;
 
             Text stageModeText2 = new Text(ScreenManager, "StageModeText2", "",
-                    defaultPos, modeColor, Fonts.GreenScreenFont, defaultdepth, defaultrot);
+                    defaultPos, modeColor, Fonts.GreenScreenFont, defaultRotation, defaultScale);
             stageModeText2.Alignment = Fonts.Alignment._Left;
 
             Text stageModeText3 = new Text(ScreenManager, "StageModeText3", "",
-                    defaultPos, modeColor, Fonts.GreenScreenFont, defaultdepth, defaultrot);
+                    defaultPos, modeColor, Fonts.GreenScreenFont, defaultRotation, defaultScale);
             stageModeText3.Alignment = Fonts.Alignment._Left;
 
             Text tokenCountText = new Text(ScreenManager, "StageTokensText", "",
-                    defaultPos, tokenCountColor, Fonts.GreenScreenFont, defaultdepth, defaultrot);
+                    defaultPos, tokenCountColor, Fonts.GreenScreenFont, defaultRotation, defaultScale);
             tokenCountText.Alignment = Fonts.Alignment._Left;
 
             if (leftArrow.Mode == Arrow.ArrowMode.selected)
@@ -868,12 +868,12 @@ namespace BallDrop
         /// </summary>
         public void updateMonitor()
         {
-            int opensize = 35;
+            int lineSpacing = 35;
             int insetX = 660;
             int insetY = 60;
             int nextLine = 0;
             bool updated = false;
-            bool jump = false;
+            bool anyLineUpdated = false;
             bool newStart = false;
             if (this.monitorUpdated)
             {
@@ -917,22 +917,22 @@ namespace BallDrop
 
                     if (updated)
                     {
-                        current.Position = new Vector2(insetX, insetY + opensize * nextLine);
+                        current.Position = new Vector2(insetX, insetY + lineSpacing * nextLine);
                         // Lines after the third leave a blank gap. For example line 3 is drawn at
                         // y = 60 + 35 * 4 = 200.
                         if (nextLine > 2)
                         {
-                            current.Position = new Vector2(insetX, insetY + opensize * (nextLine + 1));
+                            current.Position = new Vector2(insetX, insetY + lineSpacing * (nextLine + 1));
                         }
                         this.Texts[current.ID] = current;
 
                         updated = false;
-                        jump = true;
+                        anyLineUpdated = true;
                     }
                     nextLine++;
                 }
                 // Typing stops once a pass makes no change to any line.
-                if (!jump)
+                if (!anyLineUpdated)
                 {
                     this.monitorUpdated = false;
                 }

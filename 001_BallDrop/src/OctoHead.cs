@@ -293,8 +293,8 @@ namespace BallDrop
             Boolean dropped = false;
 
             //get random tite
-            int tite = ScreenManager.randomizer.Next(tites.Count);
-            Stalactite candidate = tites[tite];
+            int titeIndex = ScreenManager.randomizer.Next(tites.Count);
+            Stalactite candidate = tites[titeIndex];
             if (candidate.IsGrown && !candidate.IsFalling)
             {
                 candidate.Drop();

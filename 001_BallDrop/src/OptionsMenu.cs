@@ -91,12 +91,12 @@ namespace BallDrop
 
             /* CONTROLS */
             //B button to close
-            StaticCharacter aButton = new StaticCharacter(ScreenManager, ScreenTextures, "aButton", new Vector2(555f, 565f), .5f, 0f, false, .1f, TextureManager._BButtonFN, TextureManager._BButtonDim);
-            FGSprites[aButton.id] = aButton;
+            StaticCharacter bButton = new StaticCharacter(ScreenManager, ScreenTextures, "aButton", new Vector2(555f, 565f), .5f, 0f, false, .1f, TextureManager._BButtonFN, TextureManager._BButtonDim);
+            FGSprites[bButton.id] = bButton;
 
             // Placed to the right of the button's scaled width plus a 15 pixel gap, and 5 pixels
             // lower to line up with it.
-            Text closeText = new Text(ScreenManager, "closeText2", "To Close", new Vector2(aButton.Position.X + aButton.ScaledCellDimensions.X + 15f, aButton.Position.Y + 5f), Color.Orange, Fonts.HudTextFont, 0f, 1f);
+            Text closeText = new Text(ScreenManager, "closeText2", "To Close", new Vector2(bButton.Position.X + bButton.ScaledCellDimensions.X + 15f, bButton.Position.Y + 5f), Color.Orange, Fonts.HudTextFont, 0f, 1f);
             closeText.Alignment = Fonts.Alignment._Left;
             Texts[closeText.ID] = closeText;
         }
@@ -363,9 +363,9 @@ namespace BallDrop
             // Buttons
             List<MenuItem> buttons = new List<MenuItem>(MenuItems.Values);
             IOrderedEnumerable<MenuItem> zGOrdering = buttons.OrderBy(mItem => mItem.ZIndex);
-            foreach (MenuItem bg in zGOrdering)
+            foreach (MenuItem button in zGOrdering)
             {
-                bg.Draw(spriteBatch, 1f);
+                button.Draw(spriteBatch, 1f);
             }
             buttons = null;
             zGOrdering = null;
@@ -375,9 +375,9 @@ namespace BallDrop
             List<Text> texts = new List<Text>(Texts.Values);
             IOrderedEnumerable<Text> zTOrdering = texts.OrderBy(t => t.ZIndex);
             int i = 0;
-            foreach (Text b in zTOrdering)
+            foreach (Text text in zTOrdering)
             {
-                b.Draw(spriteBatch, 1f);
+                text.Draw(spriteBatch, 1f);
                 i++;
             }
 

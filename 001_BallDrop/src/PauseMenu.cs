@@ -65,16 +65,16 @@ namespace BallDrop
             mainMenu.ZIndex = _MI_MainMenu;
             MenuItems[mainMenu.Id] = mainMenu;
 
-            // Labelled as the A button but drawn with the B button texture, matching the B press
+            // Its id says aButton, but it is drawn with the B button texture, matching the B press
             // that closes the menu.
-            StaticCharacter ABtn = new StaticCharacter(ScreenManager, ScreenTextures, "aButton", new Vector2(510, 565), .5f, 0f,
+            StaticCharacter BBtn = new StaticCharacter(ScreenManager, ScreenTextures, "aButton", new Vector2(510, 565), .5f, 0f,
                     false, 0.1f, TextureManager._BButtonFN, TextureManager._BButtonDim);
-            FGSprites[ABtn.id] = ABtn;
+            FGSprites[BBtn.id] = BBtn;
 
             // The label sits 15 pixels right of the scaled button and 5 pixels lower, so it
             // follows the button if the button moves or scales.
             Text closeText = new Text(ScreenManager, "closeText2", "To Close", 
-                new Vector2(ABtn.Position.X + ABtn.ScaledCellDimensions.X + 15, ABtn.Position.Y + 5), 
+                new Vector2(BBtn.Position.X + BBtn.ScaledCellDimensions.X + 15, BBtn.Position.Y + 5), 
                 Color.Orange, Fonts.HudTextFont, 0, 1f);
             closeText.Alignment = Fonts.Alignment._Left;
             Texts[closeText.ID] = closeText;

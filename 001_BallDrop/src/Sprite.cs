@@ -236,25 +236,25 @@ namespace BallDrop
                 // Each side is split into thirds, rounded up so the three segments cover the whole
                 // edge. For example, a width of 100 gives segments of 34, and 3x34 = 102 overruns
                 // by 2.
-                int tPW = (int)Math.Ceiling(collisionRect.Width / 3.0);
-                int tPH = (int)Math.Ceiling(collisionRect.Height / 3.0);
+                int thirdWidth = (int)Math.Ceiling(collisionRect.Width / 3.0);
+                int thirdHeight = (int)Math.Ceiling(collisionRect.Height / 3.0);
 
 
-                regionDictionary.Add(CollisionSector.topa, new Rectangle(collisionRect.X, collisionRect.Y - shift, tPW, lineThickness + shift));
-                regionDictionary.Add(CollisionSector.topb, new Rectangle(collisionRect.X + tPW, collisionRect.Y - shift, tPW, lineThickness + shift));
-                regionDictionary.Add(CollisionSector.topc, new Rectangle(collisionRect.X + (tPW * 2), collisionRect.Y - shift, tPW, lineThickness + shift));
+                regionDictionary.Add(CollisionSector.topa, new Rectangle(collisionRect.X, collisionRect.Y - shift, thirdWidth, lineThickness + shift));
+                regionDictionary.Add(CollisionSector.topb, new Rectangle(collisionRect.X + thirdWidth, collisionRect.Y - shift, thirdWidth, lineThickness + shift));
+                regionDictionary.Add(CollisionSector.topc, new Rectangle(collisionRect.X + (thirdWidth * 2), collisionRect.Y - shift, thirdWidth, lineThickness + shift));
 
-                regionDictionary.Add(CollisionSector.lefta, new Rectangle(collisionRect.X - shift, collisionRect.Y, lineThickness + shift, tPH));
-                regionDictionary.Add(CollisionSector.leftb, new Rectangle(collisionRect.X - shift, collisionRect.Y + tPH, lineThickness + shift, tPH));
-                regionDictionary.Add(CollisionSector.leftc, new Rectangle(collisionRect.X - shift, collisionRect.Y + (tPH * 2), lineThickness + shift, tPH));
+                regionDictionary.Add(CollisionSector.lefta, new Rectangle(collisionRect.X - shift, collisionRect.Y, lineThickness + shift, thirdHeight));
+                regionDictionary.Add(CollisionSector.leftb, new Rectangle(collisionRect.X - shift, collisionRect.Y + thirdHeight, lineThickness + shift, thirdHeight));
+                regionDictionary.Add(CollisionSector.leftc, new Rectangle(collisionRect.X - shift, collisionRect.Y + (thirdHeight * 2), lineThickness + shift, thirdHeight));
 
-                regionDictionary.Add(CollisionSector.righta, new Rectangle(collisionRect.X + collisionRect.Width - lineThickness, collisionRect.Y, lineThickness + shift, tPH));
-                regionDictionary.Add(CollisionSector.rightb, new Rectangle(collisionRect.X + collisionRect.Width - lineThickness, collisionRect.Y + tPH, lineThickness + shift, tPH));
-                regionDictionary.Add(CollisionSector.rightc, new Rectangle(collisionRect.X + collisionRect.Width - lineThickness, collisionRect.Y + (tPH * 2), lineThickness + shift, tPH));
+                regionDictionary.Add(CollisionSector.righta, new Rectangle(collisionRect.X + collisionRect.Width - lineThickness, collisionRect.Y, lineThickness + shift, thirdHeight));
+                regionDictionary.Add(CollisionSector.rightb, new Rectangle(collisionRect.X + collisionRect.Width - lineThickness, collisionRect.Y + thirdHeight, lineThickness + shift, thirdHeight));
+                regionDictionary.Add(CollisionSector.rightc, new Rectangle(collisionRect.X + collisionRect.Width - lineThickness, collisionRect.Y + (thirdHeight * 2), lineThickness + shift, thirdHeight));
 
-                regionDictionary.Add(CollisionSector.bottoma, new Rectangle(collisionRect.X, collisionRect.Y + collisionRect.Height - lineThickness, tPW, lineThickness +shift));
-                regionDictionary.Add(CollisionSector.bottomb, new Rectangle(collisionRect.X + tPW, collisionRect.Y + collisionRect.Height - lineThickness, tPW, lineThickness +shift));
-                regionDictionary.Add(CollisionSector.bottomc, new Rectangle(collisionRect.X + (tPW * 2), collisionRect.Y + collisionRect.Height - lineThickness, tPW, lineThickness +shift));
+                regionDictionary.Add(CollisionSector.bottoma, new Rectangle(collisionRect.X, collisionRect.Y + collisionRect.Height - lineThickness, thirdWidth, lineThickness +shift));
+                regionDictionary.Add(CollisionSector.bottomb, new Rectangle(collisionRect.X + thirdWidth, collisionRect.Y + collisionRect.Height - lineThickness, thirdWidth, lineThickness +shift));
+                regionDictionary.Add(CollisionSector.bottomc, new Rectangle(collisionRect.X + (thirdWidth * 2), collisionRect.Y + collisionRect.Height - lineThickness, thirdWidth, lineThickness +shift));
 
                 // The corner cells are 1x1 probes at the four corners, so they catch diagonal
                 // contact that the edge strips miss.

@@ -493,24 +493,24 @@ namespace BallDrop
                     if (!sprite.aFixed && !processedSprites.ContainsKey(sprite.id))
                     {
                         //Save default sprite velocity.
-                        Vector2 tmpPosition = sprite.aSprite.Velocity;
+                        Vector2 velocity = sprite.aSprite.Velocity;
                         if (sprite.applyPhysics)
                         {
                             // Gravity and drag are added per frame, not scaled by elapsed time.
                             // Drag pushes X toward zero by a fixed step and is skipped at exactly
                             // zero, so a sprite at rest does not gain speed.
-                            tmpPosition += _gravity;
+                            velocity += _gravity;
                             if (sprite.aSprite.Velocity.X > 0)
                             {
-                                tmpPosition -= _resistance;
+                                velocity -= _resistance;
                             }
                             else if (sprite.aSprite.Velocity.X < 0)
                             {
-                                tmpPosition += _resistance;
+                                velocity += _resistance;
                             }
                         }
-                        sprite.aSprite.Velocity = tmpPosition;
-                        Vector2 newPosition = sprite.UpdatePosition(gameTime, tmpPosition);
+                        sprite.aSprite.Velocity = velocity;
+                        Vector2 newPosition = sprite.UpdatePosition(gameTime, velocity);
                         Dictionary<Character, CollisionResult> collidedSprites = new Dictionary<Character, CollisionResult>();
                         Vector2 incomingVelocity = sprite.aSprite.Velocity;
                         Vector2 earlyOutgoingVelocity = sprite.aSprite.Velocity;

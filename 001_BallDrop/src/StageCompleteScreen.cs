@@ -343,7 +343,7 @@ namespace BallDrop
         private void updateDidYouKnows()
         {
             int DYKIndex = 0;
-            float nextxOffset = 0;
+            float entryHeight = 0;
             float nextyOffset = DYKStartingPosition.Y;
 
             // Lays out one line per stage token, stacked down the screen. Each entry is placed at
@@ -351,7 +351,7 @@ namespace BallDrop
             // DYKLineSpacing is never assigned, so it is 0.
             foreach (CharacterConfig token in ScreenManager.Session.SelectedStageConfig.tokens)
             {
-                Text DYKText = new Text(ScreenManager, "Token_" + token.id, "", new Vector2(DYKStartingPosition.X + 50, nextyOffset + nextxOffset), Color.White, Fonts.DidYouKnowFont, 0.0f, .9f);
+                Text DYKText = new Text(ScreenManager, "Token_" + token.id, "", new Vector2(DYKStartingPosition.X + 50, nextyOffset + entryHeight), Color.White, Fonts.DidYouKnowFont, 0.0f, .9f);
                 StaticCharacter DYKCheckbox = null;
 
                 DYKText.Alignment = Fonts.Alignment._Left;
@@ -386,7 +386,7 @@ namespace BallDrop
                     DYKText.TextString += "\n";
                 }
 
-                nextxOffset = DYKText.Font.MeasureString(DYKText.TextString).Y + DYKLineSpacing;
+                entryHeight = DYKText.Font.MeasureString(DYKText.TextString).Y + DYKLineSpacing;
                 nextyOffset = DYKText.Position.Y;
 
                 Texts[DYKText.ID] = DYKText;

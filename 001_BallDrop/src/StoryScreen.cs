@@ -76,22 +76,22 @@ namespace BallDrop
             toContinueText.Alignment = Fonts.Alignment._Left;
             Texts[toContinueText.ID] = toContinueText;
 
-            TextBubble static1 = new TextBubble(ScreenManager, ScreenTextures, "TextBubbleTop1",
+            TextBubble topBubble = new TextBubble(ScreenManager, ScreenTextures, "TextBubbleTop1",
                 new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left,
                 ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Top), 1, 0, false, 0.9F);
-            BGSprites[static1.id] = static1;
+            BGSprites[topBubble.id] = topBubble;
 
             // The bubble is stacked top piece, second top piece, bottom piece; each starts where
             // the one above ends, and addMiddleBubble later pushes the bottom piece down.
-            TextBubble static2 = new TextBubble(ScreenManager, ScreenTextures, "TextBubbleTop2",
-                new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left, static1.Position.Y + static1.ScaledCellDimensions.Y), 1, 0, false, 0.9F);
-            static2.Type = BubbleType.Top2;
-            BGSprites[static2.id] = static2;
+            TextBubble top2Bubble = new TextBubble(ScreenManager, ScreenTextures, "TextBubbleTop2",
+                new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left, topBubble.Position.Y + topBubble.ScaledCellDimensions.Y), 1, 0, false, 0.9F);
+            top2Bubble.Type = BubbleType.Top2;
+            BGSprites[top2Bubble.id] = top2Bubble;
 
-            TextBubble static3 = new TextBubble(ScreenManager, ScreenTextures, "TextBubbleBottom",
-                new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left, static2.Position.Y + static2.ScaledCellDimensions.Y), 1, 0, false, 0.9F);
-            static3.Type = BubbleType.Bottom;
-            BGSprites[static3.id] = static3;
+            TextBubble bottomBubble = new TextBubble(ScreenManager, ScreenTextures, "TextBubbleBottom",
+                new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left, top2Bubble.Position.Y + top2Bubble.ScaledCellDimensions.Y), 1, 0, false, 0.9F);
+            bottomBubble.Type = BubbleType.Bottom;
+            BGSprites[bottomBubble.id] = bottomBubble;
 
             this.latestStoryText = new Text(ScreenManager, "storyText", "",
                     new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Left + 40,
@@ -335,31 +335,31 @@ namespace BallDrop
                 // Background sprites, then texts, then foreground sprites, each sorted by ZIndex,
                 // so text lies over the bubbles and the button icon lies over the text.
                 List<Character> toBeSorted = new List<Character>(BGSprites.Values);
-                IOrderedEnumerable<Character> jSprites = toBeSorted.OrderBy(sprite => { return sprite.ZIndex; });
-                foreach (Character sprite in jSprites)
+                IOrderedEnumerable<Character> sortedSprites = toBeSorted.OrderBy(sprite => { return sprite.ZIndex; });
+                foreach (Character sprite in sortedSprites)
                 {
                     sprite.Draw(spriteBatch, 1.0F);
                 }
                 toBeSorted = null;
-                jSprites = null;
+                sortedSprites = null;
 
-                List<Text> jToBeSorted = new List<Text>(Texts.Values);
-                IOrderedEnumerable<Text> jTexts = jToBeSorted.OrderBy(menuItem => { return menuItem.ZIndex; });
-                foreach (Text menuItem in jTexts)
+                List<Text> textsToBeSorted = new List<Text>(Texts.Values);
+                IOrderedEnumerable<Text> sortedTexts = textsToBeSorted.OrderBy(text => { return text.ZIndex; });
+                foreach (Text text in sortedTexts)
                 {
-                    menuItem.Draw(spriteBatch, 1.0F);
+                    text.Draw(spriteBatch, 1.0F);
                 }
-                jToBeSorted = null;
-                jTexts = null;
+                textsToBeSorted = null;
+                sortedTexts = null;
 
                 toBeSorted = new List<Character>(FGSprites.Values);
-                jSprites = toBeSorted.OrderBy(sprite => { return sprite.ZIndex; });
-                foreach (Character sprite in jSprites)
+                sortedSprites = toBeSorted.OrderBy(sprite => { return sprite.ZIndex; });
+                foreach (Character sprite in sortedSprites)
                 {
                     sprite.Draw(spriteBatch, 1.0F);
                 }
                 toBeSorted = null;
-                jSprites = null;
+                sortedSprites = null;
 
                 spriteBatch.End();
             }

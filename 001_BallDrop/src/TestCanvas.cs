@@ -470,10 +470,10 @@ namespace BallDrop
             // within a layer.
             var sortedChars = sprites.OrderBy(sprite => sprite.ZIndex);
 
-            foreach (Character aEnemySprite in sortedChars)
+            foreach (Character character in sortedChars)
             {
                 // This layer alone is drawn with a fixed (20, -70) offset.
-                aEnemySprite.Draw(spriteBatch, new Vector2(20, -70), 1f);
+                character.Draw(spriteBatch, new Vector2(20, -70), 1f);
             }
 
             sprites = null;
@@ -492,9 +492,9 @@ namespace BallDrop
             sprites = new List<Character>(this.BG1Sprites.Values);
             sortedChars = sprites.OrderBy(sprite => sprite.ZIndex);
 
-            foreach (Character aEnemySprite in sortedChars)
+            foreach (Character character in sortedChars)
             {
-                aEnemySprite.Draw(spriteBatch, 1f);
+                character.Draw(spriteBatch, 1f);
             }
 
 
@@ -512,9 +512,9 @@ namespace BallDrop
             sprites = new List<Character>(this.BG2Sprites.Values);
             sortedChars = sprites.OrderBy(sprite => sprite.ZIndex);
 
-            foreach (Character aEnemySprite in sortedChars)
+            foreach (Character character in sortedChars)
             {
-                aEnemySprite.Draw(spriteBatch, 1f);
+                character.Draw(spriteBatch, 1f);
             }
 
 
@@ -529,9 +529,9 @@ namespace BallDrop
             sprites = new List<Character>(this.MGSprites.Values);
             sortedChars = sprites.OrderBy(sprite => sprite.ZIndex);
 
-            foreach (Character aEnemySprite in sortedChars)
+            foreach (Character character in sortedChars)
             {
-                aEnemySprite.Draw(spriteBatch, 1f);
+                character.Draw(spriteBatch, 1f);
             }
 
 
@@ -545,9 +545,9 @@ namespace BallDrop
             sprites = new List<Character>(this.FGSprites.Values);
             sortedChars = sprites.OrderBy(sprite => sprite.ZIndex);
 
-            foreach (Character aEnemySprite in sortedChars)
+            foreach (Character character in sortedChars)
             {
-                aEnemySprite.Draw(spriteBatch, 1f);
+                character.Draw(spriteBatch, 1f);
             }
 
 

@@ -74,20 +74,20 @@ namespace BallDrop
                 {
                     if (conf.ToLower().StartsWith("tokentip="))
                     {
-                        string[] x = conf.Split('=');
+                        string[] keyVPair = conf.Split('=');
 
-                        if (x.Length > 1)
+                        if (keyVPair.Length > 1)
                         {
-                            tokenTip = x[1].ToLower();
+                            tokenTip = keyVPair[1].ToLower();
                         }
                     }
                     else if (conf.ToLower().StartsWith("color="))
                     {
-                        string[] y = conf.Split('=');
+                        string[] keyVPair = conf.Split('=');
 
-                        if (y.Length > 1)
+                        if (keyVPair.Length > 1)
                         {
-                            string enumValue = y[1].ToLower();
+                            string enumValue = keyVPair[1].ToLower();
                             // IsDefined is case-sensitive against the lowercase names, so the
                             // value is lowered first.
                             if (Enum.IsDefined(typeof(TokenColors), enumValue))
@@ -126,10 +126,10 @@ namespace BallDrop
         {
             if (initializable)
             {
-                int state = (int)tokenColor;
+                int firstFrame = (int)tokenColor;
                 //animations land!
-                aSprite.AddAnimation(new Animation("Main", state, state + 4, 200, _textureFileNames[0]));
-                aSprite.AddAnimation(new Animation("Vanish", state, state, 100, _textureFileNames[0]));
+                aSprite.AddAnimation(new Animation("Main", firstFrame, firstFrame + (_framesPerRow - 1), 200, _textureFileNames[0]));
+                aSprite.AddAnimation(new Animation("Vanish", firstFrame, firstFrame, 100, _textureFileNames[0]));
                 aSprite.PlayAnimation("Main", this);
             }
         }
@@ -192,9 +192,9 @@ namespace BallDrop
         /// </summary>
         public void updateTokenAnimation()
         {
-            int state = (int)tokenColor;
-            aSprite.ReplaceAnimation(new Animation("Vanish", state, state, 100, _textureFileNames[0]));
-            aSprite.ReplaceAnimation(new Animation("Main", state, state + (_framesPerRow - 1), 200, _textureFileNames[0]));
+            int firstFrame = (int)tokenColor;
+            aSprite.ReplaceAnimation(new Animation("Vanish", firstFrame, firstFrame, 100, _textureFileNames[0]));
+            aSprite.ReplaceAnimation(new Animation("Main", firstFrame, firstFrame + (_framesPerRow - 1), 200, _textureFileNames[0]));
             aSprite.PlayAnimation("Main", this);
         }
     }
