@@ -97,8 +97,8 @@ namespace BallDrop
             get
             {
                 // Scaled pixel size, truncated, e.g. scale 0.5 gives (26,104).
-                return new Point((int)((float)_cellDimensions.X * Scale),
-                    (int)((float)_cellDimensions.Y * Scale));
+                return new Point((int)(_cellDimensions.X * Scale),
+                    (int)(_cellDimensions.Y * Scale));
             }
         }
         public Vector2 Position

@@ -245,13 +245,13 @@ namespace BallDrop
                     // set the volume of the Music category cues.
                     cueVolumes = audioManager.audioEngine.GetCategory("Music");
                     // Example: music_volume 4 becomes a category volume of 2.0f.
-                    cueVolumes.SetVolume((float)(audioManager.music_volume * .5f));
+                    cueVolumes.SetVolume(audioManager.music_volume * .5f);
 
                     // set the volume of the effects category cues.
                     cueVolumes = audioManager.audioEngine.GetCategory("Sounds");
                     // Setting MusicVolume also reapplies the Sounds category from the stored
                     // sound_volume.
-                    cueVolumes.SetVolume((float)(audioManager.sound_volume * .5f));
+                    cueVolumes.SetVolume(audioManager.sound_volume * .5f);
 
                     // check if need to play sound effect
                     if (hasChanged)
@@ -295,7 +295,7 @@ namespace BallDrop
                     cueVolumes = audioManager.audioEngine.GetCategory("Sounds");
                     // Example: sound_volume 2 becomes 1.0f. Only the Sounds category is touched
                     // here.
-                    cueVolumes.SetVolume((float)(audioManager.sound_volume * .5f));
+                    cueVolumes.SetVolume(audioManager.sound_volume * .5f);
 
                     // check if need to play sound effect
                     if (hasChanged)

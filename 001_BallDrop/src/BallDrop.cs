@@ -120,7 +120,7 @@ namespace BallDrop
             WorldConfig wc = null;
             foreach (String worldName in worldNames)
             {
-                wc = (WorldConfig)screenManager.Game.Content.Load<WorldConfig>(Path.Combine("Worlds", worldName));
+                wc = screenManager.Game.Content.Load<WorldConfig>(Path.Combine("Worlds", worldName));
                 wc.loadStagesConfigs(screenManager.Game.Content);
                 worldConfigs.Add(wc.id, wc);
             }
@@ -138,7 +138,7 @@ namespace BallDrop
         }
         private QuoteCollection getGameQuotes()
         {
-        return ((QuoteCollection)screenManager.Game.Content.Load<QuoteCollection>("Data/Quotes"));
+        return screenManager.Game.Content.Load<QuoteCollection>("Data/Quotes");
         }
         private bool checkExitGame()
         {

@@ -267,7 +267,7 @@ namespace BallDrop
                 BallGuy._textureFileNames[20]));
 
             //Play first animation
-            aSprite.PlayAnimation("Right", true, (Character)this, -1);
+            aSprite.PlayAnimation("Right", true, this, -1);
 
             return;
         }
@@ -332,7 +332,7 @@ namespace BallDrop
                 // is kept.
                 if (!newDir.Equals(string.Empty) && !newDir.Equals(prevDir))
                 {
-                    aSprite.PlayAnimation(newDir, (Character)this);
+                    aSprite.PlayAnimation(newDir, this);
                     prevDir = newDir;
                 }
             }
@@ -393,12 +393,12 @@ namespace BallDrop
             }
             else if (animationName.Equals("BoxingMan_Raise_Hands"))
             {
-                aSprite.PlayAnimation("BoxingMan_Both_Hands", false, (Character)this, -1);
+                aSprite.PlayAnimation("BoxingMan_Both_Hands", false, this, -1);
             }
             else if (animationName.Equals("BoxingMan_Cheer"))
             {
                 bounce();
-                aSprite.PlayAnimation("BoxingMan_Both_Hands", false, (Character)this, -1);
+                aSprite.PlayAnimation("BoxingMan_Both_Hands", false, this, -1);
 
             }
             else if (animationName.Equals("BoxingMan_Both_Hands"))
@@ -408,12 +408,12 @@ namespace BallDrop
                 if (cheerCount < maxCheer)
                 {
                     cheerCount++;
-                    aSprite.PlayAnimation("BoxingMan_Cheer", false, (Character)this, -1);
+                    aSprite.PlayAnimation("BoxingMan_Cheer", false, this, -1);
                 }
                 else
                 {
                     cheerCount = 0;
-                    aSprite.PlayAnimation("BoxingMan_Complete", false, (Character)this, -1);
+                    aSprite.PlayAnimation("BoxingMan_Complete", false, this, -1);
                 }
             }
             else
@@ -502,45 +502,45 @@ namespace BallDrop
                     case Direction.Up://left or right
                         if (prevHor == Direction.Left)
                         {
-                            aSprite.PlayAnimation("Up_L_Boost", false, (Character)this);
+                            aSprite.PlayAnimation("Up_L_Boost", false, this);
                         }
                         else
                         {
-                            aSprite.PlayAnimation("Up_R_Boost", false, (Character)this);
+                            aSprite.PlayAnimation("Up_R_Boost", false, this);
                         }
                         break;
                     case Direction.Down: //left or right
                         if (prevHor == Direction.Left)
                         {
-                            aSprite.PlayAnimation("Down_L_Boost", false, (Character)this);
+                            aSprite.PlayAnimation("Down_L_Boost", false, this);
                         }
                         else
                         {
-                            aSprite.PlayAnimation("Down_R_Boost", false, (Character)this);
+                            aSprite.PlayAnimation("Down_R_Boost", false, this);
                         }
                         break;
                     case Direction.UpLeft:
-                        aSprite.PlayAnimation("UpLeft_Boost", false, (Character)this);
+                        aSprite.PlayAnimation("UpLeft_Boost", false, this);
                         prevHor = Direction.Left;
                         break;
                     case Direction.Left:
-                        aSprite.PlayAnimation("Left_Boost", false, (Character)this);
+                        aSprite.PlayAnimation("Left_Boost", false, this);
                         prevHor = Direction.Left;
                         break;
                     case Direction.DownLeft:
-                        aSprite.PlayAnimation("DownLeft_Boost", false, (Character)this);
+                        aSprite.PlayAnimation("DownLeft_Boost", false, this);
                         prevHor = Direction.Left;
                         break;
                     case Direction.UpRight:
-                        aSprite.PlayAnimation("UpRight_Boost", false, (Character)this);
+                        aSprite.PlayAnimation("UpRight_Boost", false, this);
                         prevHor = Direction.Right;
                         break;
                     case Direction.Right:
-                        aSprite.PlayAnimation("Right_Boost", false, (Character)this);
+                        aSprite.PlayAnimation("Right_Boost", false, this);
                         prevHor = Direction.Right;
                         break;
                     case Direction.DownRight:
-                        aSprite.PlayAnimation("DownRight_Boost", false, (Character)this);
+                        aSprite.PlayAnimation("DownRight_Boost", false, this);
                         prevHor = Direction.Right;
                         break;
                 }
@@ -562,12 +562,12 @@ namespace BallDrop
             updateDir = false;
             if (boss)
             {
-                aSprite.PlayAnimation("BoxingMan_Raise_Hands", false, (Character)this, -1);
+                aSprite.PlayAnimation("BoxingMan_Raise_Hands", false, this, -1);
                 AudioManager.PlaySound(AudioManager._Sound_BallGuy_Boxing);
             }
             else
             {
-                aSprite.PlayAnimation("HourglassMan", false, (Character)this, -1);
+                aSprite.PlayAnimation("HourglassMan", false, this, -1);
                 AudioManager.PlaySound(AudioManager._Sound_BallGuy_Hourglass);
             }
         }
@@ -583,7 +583,7 @@ namespace BallDrop
                 this.aFixed = true;
                 this.Collidable = false;
                 isDead = true;
-                aSprite.PlayAnimation("BurninMan", false, (Character)this, -1);
+                aSprite.PlayAnimation("BurninMan", false, this, -1);
             }
         }
 
@@ -604,42 +604,42 @@ namespace BallDrop
                 case DeathType.burn:
                     AudioManager.PlaySound(AudioManager._Sound_Burn);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("BurninMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("BurninMan", false, this, -1);
                     break;
                 case DeathType.pop:
                     AudioManager.PlaySound(AudioManager._Sound_Pop);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("PoppedMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("PoppedMan", false, this, -1);
                     break;
                 case DeathType.electric:
                     AudioManager.PlaySound(AudioManager._Sound_Electric);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("ElectroMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("ElectroMan", false, this, -1);
                     break;
                 case DeathType.cannon:
                     AudioManager.PlaySound(AudioManager._Sound_Gulp_Explode);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("CannonMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("CannonMan", false, this, -1);
                     break;
                 case DeathType.evilburn:
                     AudioManager.PlaySound(AudioManager._Sound_Burn);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("EvilBurninMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("EvilBurninMan", false, this, -1);
                     break;
                 case DeathType.berry:
                     AudioManager.PlaySound(AudioManager._Sound_Splat);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("BerryMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("BerryMan", false, this, -1);
                     break;
                 case DeathType.tite:
                     AudioManager.PlaySound(AudioManager._Sound_Dizzy);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("TiteMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("TiteMan", false, this, -1);
                     break;
                 case DeathType.smash:
                     AudioManager.PlaySound(AudioManager._Sound_Splat);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("SmashMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("SmashMan", false, this, -1);
                     // The smash animation is drawn at a fixed Y of 555, whatever height the ball
                     // was at.
                     this.Position = new Vector2(this.Position.X, 555);
@@ -649,7 +649,7 @@ namespace BallDrop
                 default:
                     AudioManager.PlaySound(AudioManager._Sound_Burn);
                     this.deathText = deathText;
-                    aSprite.PlayAnimation("BurninMan", false, (Character)this, -1);
+                    aSprite.PlayAnimation("BurninMan", false, this, -1);
                     break;
             }
         }

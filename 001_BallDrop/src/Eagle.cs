@@ -47,7 +47,7 @@ namespace BallDrop
                                 {
                                     // Only whole numbers parse; a value such as "12.5" throws and
                                     // is ignored, leaving minX at -100.
-                                    minX = (int)int.Parse(minXConfigPieces[1]);
+                                    minX = int.Parse(minXConfigPieces[1]);
                                 }
                                 catch (Exception)
                                 {
@@ -62,7 +62,7 @@ namespace BallDrop
                             {
                                 try
                                 {
-                                    maxX = (int)int.Parse(maxXConfigPieces[1]);
+                                    maxX = int.Parse(maxXConfigPieces[1]);
                                 }
                                 catch (Exception)
                                 {

@@ -93,7 +93,7 @@ namespace BallDrop
                 aSprite.AddAnimation(new Animation("FireballUpLeft", 16, 18, 200, _textureFileNames[0]));
                 aSprite.AddAnimation(new Animation("FireballLeft", 19, 21, 200, _textureFileNames[0]));
                 aSprite.AddAnimation(new Animation("FireballDownLeft", 22, 24, 200, _textureFileNames[0]));
-                aSprite.PlayAnimation("FireballDown", (Character)this);
+                aSprite.PlayAnimation("FireballDown", this);
             }
         }
 
@@ -187,7 +187,7 @@ namespace BallDrop
             IsFlying = true;
             // Indexer assignment adds the entry or replaces it, so relaunching a fireball already
             // in flight does not throw.
-            gameScreen.MGSprites[id] = (Character)this;
+            gameScreen.MGSprites[id] = this;
             AudioManager.PlaySound(AudioManager._Sound_Evil_Fireball_Firing);
         }
 

@@ -165,8 +165,7 @@ namespace BallDrop
         {
             // Each level adds 63 of brightness: level 0 is black, 2 is 126, 4 is 252, so higher
             // levels mean lighter scenery.
-            int colorShadeNum = (int)MathHelper.Clamp(shaderLevel * 63, 0, 255);
-            return colorShadeNum;
+            return MathHelper.Clamp(shaderLevel * 63, 0, 255);
         }
 
         public override void UnLoad()

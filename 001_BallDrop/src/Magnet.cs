@@ -220,8 +220,8 @@ namespace BallDrop
 
                     currentAttractIdx++;
 
-                    attractX = x / (float)attractCount;
-                    attractY = y / (float)attractCount;
+                    attractX = x / attractCount;
+                    attractY = y / attractCount;
                 }
                 else if (currentAttractIdx == attractCount)//reached end of attraction time
                 {

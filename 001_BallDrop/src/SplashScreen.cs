@@ -42,7 +42,7 @@ namespace BallDrop
                 0.1f,
                 "Textures\\simple_logo",
                 new Point(251,125));
-            BGSprites[background.id] = (Character)background;
+            BGSprites[background.id] = background;
         }
 
         public override void HandleInput()

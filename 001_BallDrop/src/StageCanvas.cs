@@ -93,7 +93,7 @@ namespace BallDrop
 
             // Indexer assignment rather than Add, so a stage config mg sprite using the same id
             // would throw on Add below instead of replacing the ball.
-            MGSprites[mainChar.id] = (Character)mainChar;
+            MGSprites[mainChar.id] = mainChar;
 
             camera = new Camera2D(
                 ScreenManager.GraphicsDevice.Viewport,
@@ -123,7 +123,7 @@ namespace BallDrop
                 "Textures\\Backgrounds\\InstructionSigns_XBOX",
                 new Point(1280,720));
                 instructionBg.aSprite.SpriteTint = new Color(200, 200, 200);
-                BG0Sprites[instructionBg.id] = (Character)instructionBg;
+                BG0Sprites[instructionBg.id] = instructionBg;
             }
 
             // Add all the characters in the stageConfig.

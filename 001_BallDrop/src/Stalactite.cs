@@ -65,7 +65,7 @@ namespace BallDrop
             // it.
             aSprite.AddAnimation(new Animation("Hanging", 9, 9, 1000000000, _textureFileNames[0]));
             aSprite.AddAnimation(new Animation("BreakingApart", 10, 16, 100, _textureFileNames[0]));
-            aSprite.PlayAnimation("Growing", false, (Character)this);
+            aSprite.PlayAnimation("Growing", false, this);
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
@@ -135,7 +135,7 @@ namespace BallDrop
             applyPhysics = false;
             aFixed = true;
             this.setCollidable(false);
-            aSprite.PlayAnimation("BreakingApart", false, (Character)this);
+            aSprite.PlayAnimation("BreakingApart", false, this);
             AudioManager.PlaySound(AudioManager._Sound_Tite_Crash);
         }
 
@@ -150,13 +150,13 @@ namespace BallDrop
             aFixed = true;
             applyPhysics = false;
             this.setCollidable(true);
-            aSprite.PlayAnimation("Growing", false, (Character)this);
+            aSprite.PlayAnimation("Growing", false, this);
         }
 
         public void Hang()
         {
             isGrown = true;
-            aSprite.PlayAnimation("Hanging", (Character)this);
+            aSprite.PlayAnimation("Hanging", this);
         }
 
         public override void handleAnimationFrameTrigger(String animationName)

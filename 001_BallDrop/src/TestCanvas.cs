@@ -267,7 +267,7 @@ namespace BallDrop
                 List<Character> collisionCheckSprites = this.getCollisionSprites();
                 for (int i = 0; i < collisionCheckSprites.Count; i++)
                 {
-                    Character primarySprite = (Character)collisionCheckSprites[i];
+                    Character primarySprite = collisionCheckSprites[i];
                     
                     // Fixed sprites are never moved or resolved here. canHandleNoMoreCollisions is
                     // never filled in this method, so the key check never skips a sprite.
