@@ -129,11 +129,7 @@ namespace BallDrop
 
         private Dictionary<String, StoryScreenConfig> getStoryConfigs()
         {
-            Dictionary<String, StoryScreenConfig> storyConfigs = new Dictionary<String, StoryScreenConfig>();
-            // The dictionary built above is thrown away and replaced by the one from the loaded
-            // asset.
-            storyConfigs = screenManager.Game.Content.Load<StoryConfig>("Story/Story").storyScreenConfigs;
-            return storyConfigs;
+            return screenManager.Game.Content.Load<StoryConfig>("Story/Story").storyScreenConfigs;
         
         }
         private QuoteCollection getGameQuotes()

@@ -180,9 +180,7 @@ namespace BallDrop
         /// <returns></returns>
         public override bool handleIncomingCollision(GameScreen gameScreen, Vector2 resultingVelocity, Character incCharacter, string contactRegions)
         {
-            bool consumedEvent = false;
-            
-            return consumedEvent;
+            return false;
         }
         /// <summary>
         /// override inherited outgoing collision

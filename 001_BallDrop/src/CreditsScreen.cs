@@ -825,8 +825,7 @@ namespace BallDrop
 
         public static void NewScreen(ScreenManager sm)
         {
-            CreditsScreen c = new CreditsScreen();
-            sm.AddScreen(c);
+            sm.AddScreen(new CreditsScreen());
         }
 
     }//end class

@@ -208,8 +208,7 @@ namespace BallDrop
         public override bool handleIncomingCollision(GameScreen gameScreen, Vector2 resultingVelocity, Character incCharacter, string contactRegions)
         {
             // The scroll consumes every incoming collision.
-            bool consumedEvent = true;
-            return consumedEvent;
+            return true;
         }
         /// <summary>
         /// override inherited outgoing collision

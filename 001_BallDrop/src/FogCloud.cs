@@ -119,9 +119,7 @@ namespace BallDrop
                                            Character incCharacter,
                                            String contactRegions)
         {
-            bool retVal = handleCollision(gameScreen, resultingVelocity, incCharacter, contactRegions);
-
-            return retVal;
+            return handleCollision(gameScreen, resultingVelocity, incCharacter, contactRegions);
 
 		}
 

@@ -155,8 +155,7 @@ namespace BallDrop
 
         public static GameSession Clone (GameSession inc)
         {
-            GameSession gameSession = new GameSession(inc);
-            return gameSession;
+            return new GameSession(inc);
         }
 
 
@@ -285,8 +284,7 @@ namespace BallDrop
 
         public GameSession Clone ()
         {
-            GameSession gameSession = new GameSession(this);
-            return gameSession;
+            return new GameSession(this);
         }
         #region Helpers
 

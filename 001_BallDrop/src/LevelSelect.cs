@@ -817,8 +817,7 @@ namespace BallDrop
                 int tokenCount = 0;
                 foreach (CharacterConfig token in session.SelectedStageConfig.tokens)
                 {
-                    string tokenID = token.id;
-                    if (session.Tokens.Contains(tokenID))
+                    if (session.Tokens.Contains(token.id))
                     {
                         tokenCount++;
                     }

@@ -144,9 +144,7 @@ namespace BallDrop
 
         public bool handleCollision(GameScreen gameScreen, Vector2 resultingVelocity, Character incCharacter, string contactRegions)
         {
-            bool retVal = false;
-
-            return retVal;
+            return false;
         }
 
         #endregion

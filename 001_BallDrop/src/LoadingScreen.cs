@@ -79,8 +79,7 @@ namespace BallDrop
         {
             base.LoadContent();
             unLoadAllSprites();
-            int rand = ScreenManager.randomizer.Next(stupidQuestions.Length);
-            currentText = stupidQuestions[rand];
+            currentText = stupidQuestions[ScreenManager.randomizer.Next(stupidQuestions.Length)];
             loadingText = new Text(ScreenManager, "loadingText", currentText, new Vector2(600, 325), Color.White, Fonts.HudTextFont, 0f, 1f);
             Texts[loadingText.ID] = loadingText;
 

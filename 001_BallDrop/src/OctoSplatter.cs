@@ -124,9 +124,7 @@ namespace BallDrop
                 octoHead.AddSplatterToHUD();
 
                 // remove it from the FG sprites        
-                GameScreen scr = (GameScreen)this.screenManager.ActiveNonPopupScreen;
-
-                scr.FGSprites.Remove(this.id);
+                ((GameScreen)this.screenManager.ActiveNonPopupScreen).FGSprites.Remove(this.id);
             }
         }
     }

@@ -164,8 +164,7 @@ namespace BallDrop
                 if (this.elapsedParticleTime >= this.ParticleGenerationSpeed)
                 {
                     // If we have reached max quantity of particles please don't add anymore
-                    int maxQty = Quantity;
-                    if (this.IsGeneratingNew && this.particles.Count < maxQty)
+                    if (this.IsGeneratingNew && this.particles.Count < Quantity)
                     {
                         this.particles.Add(this.GenerateNewParticle());
                     }

@@ -111,9 +111,8 @@ namespace BallDrop
         {
             get
             {
-                bool res =  !otherScreenHasFocus && (screenState == ScreenState.TransitionOn || 
+                return !otherScreenHasFocus && (screenState == ScreenState.TransitionOn || 
                     screenState == ScreenState.Active);
-                return res;
             }
         }
 

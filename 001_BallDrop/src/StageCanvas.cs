@@ -226,9 +226,7 @@ namespace BallDrop
             // Get the class
             System.Type type = System.Type.GetType(config.controlClass ?? "");
 
-            HiddenControl sprite = (HiddenControl)Activator.CreateInstance(type, ScreenManager, config.id, config.position, config.zIndex, config.additionalConfig);
-
-            return sprite;
+            return (HiddenControl)Activator.CreateInstance(type, ScreenManager, config.id, config.position, config.zIndex, config.additionalConfig);
         }
 
         /// <summary>
@@ -240,8 +238,7 @@ namespace BallDrop
             List<Character> tmpSprites = new List<Character>();
             foreach(KeyValuePair<string, Character> pair in MGSprites)
             {
-                Character tmp = pair.Value;
-                tmpSprites.Add(tmp);
+                tmpSprites.Add(pair.Value);
             }
             return tmpSprites;
         }

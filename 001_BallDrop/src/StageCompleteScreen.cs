@@ -398,13 +398,11 @@ namespace BallDrop
         {
             if (good)
             {
-                StaticCharacter GoodCheck = new StaticCharacter(this.ScreenManager, this.ScreenTextures, id + "checkboxGood", new Vector2(0, 0), 1.0f, 0.0f, false, 0.3f, "Textures\\Menu\\Credits\\CheckboxGood", new Point(45, 58));
-                return GoodCheck;
+                return new StaticCharacter(this.ScreenManager, this.ScreenTextures, id + "checkboxGood", new Vector2(0, 0), 1.0f, 0.0f, false, 0.3f, "Textures\\Menu\\Credits\\CheckboxGood", new Point(45, 58));
             }
             else
             {
-                StaticCharacter BadCheck = new StaticCharacter(this.ScreenManager, this.ScreenTextures, id + "checkboxBad", new Vector2(0, 0), 1.0f, 0.0f, false, 0.3f, "Textures\\Menu\\Credits\\CheckboxBad", new Point(45, 58));
-                return BadCheck;
+                return new StaticCharacter(this.ScreenManager, this.ScreenTextures, id + "checkboxBad", new Vector2(0, 0), 1.0f, 0.0f, false, 0.3f, "Textures\\Menu\\Credits\\CheckboxBad", new Point(45, 58));
             }
         }
 

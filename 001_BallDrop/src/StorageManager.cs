@@ -70,9 +70,8 @@ namespace BallDrop
             alertO = alertOverwrite;
             try
             {
-                Object Message = "Please Select Storage Device";
                 // Prompt for a device on which to store the game.
-                StorageDevice.BeginShowSelector(screenManager.InputManager.ControllingPlayer, GetDevice, Message);
+                StorageDevice.BeginShowSelector(screenManager.InputManager.ControllingPlayer, GetDevice, "Please Select Storage Device");
                 
             }
             catch (Exception e)

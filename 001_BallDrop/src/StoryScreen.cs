@@ -246,8 +246,7 @@ namespace BallDrop
 
                 // now check if the next word exceeds the editable area, if so, go ahead and
                 // grow the canvas.
-                string temp = this.latestStoryText.TextString + this.tmpCurrentWord;
-                Vector2 t = this.latestStoryText.Font.MeasureString(temp);
+                Vector2 t = this.latestStoryText.Font.MeasureString(this.latestStoryText.TextString + this.tmpCurrentWord);
 
                 // The literal token "/r/n" in the story text forces a line break, as does a line
                 // that would grow too wide with the next word.

@@ -105,12 +105,9 @@ namespace BallDrop
         public override List<Character> getCollisionSprites()
         {
             List<Character> spriteList = new List<Character>();
-            Character aSprite;
-
             foreach (KeyValuePair<string, Character> entry in MGSprites)
             {
-                aSprite = entry.Value;
-                spriteList.Add(aSprite);
+                spriteList.Add(entry.Value);
             }
             return spriteList;
         }
@@ -293,8 +290,7 @@ namespace BallDrop
                         // The velocity is stored before the move, so collide and the handlers see
                         // the velocity after gravity and resistance.
                         primarySprite.aSprite.Velocity = attemptVel;
-                        Vector2 newPos1 = primarySprite.UpdatePosition(gameTime, attemptVel);
-                        Vector2 attemptPos = new Vector2(newPos1.X, newPos1.Y);
+                        Vector2 attemptPos = primarySprite.UpdatePosition(gameTime, attemptVel);
 
 
                         Dictionary<Character, CollisionResult> collidedComrades;
@@ -324,7 +320,7 @@ namespace BallDrop
                                 foreach (Character collidedSprite in collidedComrades.Keys)
                                 {
                                     CollisionResult result = collidedComrades[collidedSprite];
-                                    bool handleOutgoing = collidedSprite.handleIncomingCollision(this, result.Velocity, primarySprite, result.ContactRegions);
+                                    collidedSprite.handleIncomingCollision(this, result.Velocity, primarySprite, result.ContactRegions);
                                 }
 
                                 // Later passes step the sprite with its current velocity again,
