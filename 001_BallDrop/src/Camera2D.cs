@@ -196,7 +196,7 @@ namespace BallDrop
                     // Stepping down from exactly 0 jumps to 360 degrees, so the clamp to [0, 2π]
                     // does not pin the angle at 0.
                     if (Rotation == 0)
-                        newRot = MathHelper.ToRadians(360);
+                        newRot = threeSixty;
                     else
                         newRot = Rotation - MathHelper.ToRadians(shakeRotateInterval);
 

@@ -539,8 +539,8 @@ namespace BallDrop
 
             bool pointAFound = false;
             bool pointBFound = false;
-            // The upper limit 16 matches the 16 sector entries. CollisionSector.total is skipped.
-            for (int i = 0, j = 16; i < j; i++)
+            // CollisionSector.total is the count of sector entries, so it is skipped.
+            for (int i = 0, j = (int)CollisionSector.total; i < j; i++)
             {
                 CollisionSector key = (CollisionSector)i;
                 if (key != CollisionSector.total)

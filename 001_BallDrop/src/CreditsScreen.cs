@@ -83,7 +83,7 @@ namespace BallDrop
             new Point(1280, 720));
             // The background starts fully black. It is replaced by the first selected stage's
             // picture through the fade in updateBackground.
-            CurrentBackground.aSprite.SpriteTint = new Color(0, 0, 0, 255);
+            CurrentBackground.aSprite.SpriteTint = Color.Black;
             CurrentBackground.ZIndex = 1;
             BGSprites[CurrentBackground.id] = CurrentBackground;
 

@@ -123,7 +123,7 @@ namespace BallDrop
             {
                 if (character.id.Equals(characterID))
                 {
-                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = Color.White;
                     return;
                 }
             }
@@ -131,7 +131,7 @@ namespace BallDrop
             {
                 if (character.id.Equals(characterID))
                 {
-                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = Color.White;
                     return;
                 }
             }
@@ -139,7 +139,7 @@ namespace BallDrop
             {
                 if (character.id.Equals(characterID))
                 {
-                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = Color.White;
                     return;
                 }
             }
@@ -147,7 +147,7 @@ namespace BallDrop
             {
                 if (character.id.Equals(characterID))
                 {
-                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = Color.White;
                     return;
                 }
             }
@@ -155,7 +155,7 @@ namespace BallDrop
             {
                 if (character.id.Equals(characterID))
                 {
-                    character.aSprite.SpriteTint = new Color(255, 255, 255, 255);
+                    character.aSprite.SpriteTint = Color.White;
                     return;
                 }
             }

@@ -282,7 +282,7 @@ namespace BallDrop
             this.ScreenManager.GraphicsDevice.SetRenderTarget(healthBarTarget);
             // Cleared to fully transparent so areas the sprites do not cover stay see-through when
             // the image is drawn over the background.
-            this.ScreenManager.GraphicsDevice.Clear(new Color(0, 0, 0, 0));
+            this.ScreenManager.GraphicsDevice.Clear(Color.Transparent);
 
             using (SpriteBatch TempSpriteBatch = new SpriteBatch(this.ScreenManager.GraphicsDevice))
             {

@@ -154,7 +154,7 @@ namespace BallDrop
 
                 // draw black screen
                 spriteBatch.Draw(TextureManager.GetSinglePixelTexture(), new Rectangle(0, 0, ScreenManager.GraphicsDevice.Viewport.Width, ScreenManager.GraphicsDevice.Viewport.Height),
-                    new Color((byte)0, (byte)0, (byte)0, (byte)255));
+                    Color.Black);
 
                 foreach (Text t in Texts.Values)
                 {

@@ -46,8 +46,7 @@ namespace BallDrop
             // matches each item's menu index.
             StartMenuItem retry = new StartMenuItem(ScreenManager, ScreenManager.GlobalTextures, "MenuPlank0", new Vector2(469, 185), 1f, 0f, "Retry Stage");
             retry.Text.Scale = 0.8f;
-            // This literal 0 matches _MI_Retry; keep the two the same if the order changes.
-            retry.ZIndex = 0;
+            retry.ZIndex = _MI_Retry;
             MenuItems[retry.Id] = retry;
 
             StartMenuItem levelSelect = new StartMenuItem(ScreenManager, ScreenManager.GlobalTextures, "MenuPlank1", new Vector2(469, 275), 1f, 0f, "Level Select");

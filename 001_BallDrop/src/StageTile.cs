@@ -145,7 +145,7 @@ namespace BallDrop
                 type = value;
                 // Stage tiles take the overlay cell size (52x52 at scale 1); boss tiles take the
                 // full boss sheet size (156x52).
-                if (type == 0)
+                if (type == TileType.stage)
                     tileDim = new Point((int)(OverlayTextureDim.X * Scale), (int)(OverlayTextureDim.Y * Scale));
                 else
                     tileDim = new Point((int)(BossTextureDim.X * Scale), (int)(BossTextureDim.Y * Scale));
@@ -180,7 +180,7 @@ namespace BallDrop
             {
                 // Stage tiles (type 0) have no background frame, so the background is left
                 // untouched.
-                if (type > 0)
+                if (type > TileType.stage)
                 {
                     int i = (int) type + getInt(isSelected);
                     // Start and end frame are the same and the duration is very large, so the
@@ -194,12 +194,12 @@ namespace BallDrop
             if (overlay)
             {
                 // Mode none (0) leaves the previous overlay animation in place.
-                if (mode > 0)
+                if (mode > TileMode.none)
                 {
                     int i = (int) mode + getInt(isSelected);
                     // Stage tiles take the overlay frame from the plain overlay sheet, boss tiles
                     // from the boss overlay sheet.
-                    if (type == 0)
+                    if (type == TileType.stage)
                         overlaySprite.AddAnimation(new Animation("overlaying", i, i, 1000000000, OverlayTextureFN));
                     else
                         overlaySprite.AddAnimation(new Animation("overlaying", i, i, 1000000000, BossOverlayTextureFN));
@@ -236,10 +236,10 @@ namespace BallDrop
         {
             // Skips sprites that are never drawn in their current state, matching the checks in
             // Draw.
-            if (type != 0)
+            if (type != TileType.stage)
                 bgSprite.UpdateAnimation((float)gameTime.ElapsedGameTime.TotalSeconds);
 
-            if (mode != 0)
+            if (mode != TileMode.none)
                 overlaySprite.UpdateAnimation((float)gameTime.ElapsedGameTime.TotalSeconds);
         }
 
@@ -258,18 +258,18 @@ namespace BallDrop
         public void Draw(SpriteBatch spriteBatch, Vector2 augPosition, float layerDepth)
         {
             Vector2 augOverlayPosition = Vector2.Zero;
-            if (type != 0) //If not level tile..  Draw Boss Character
+            if (type != TileType.stage) //If not level tile..  Draw Boss Character
             {
                 // On boss tiles the overlay is shifted right by a third of the tile width, e.g.
                 // 156/3 = 52, one overlay cell.
                 augOverlayPosition.X += (this.tileDim.X / 3);
             }
 
-            if (type != 0)
+            if (type != TileType.stage)
             {
                 bgSprite.Draw(spriteBatch, augPosition, layerDepth);  
     
-                if (mode != 0)
+                if (mode != TileMode.none)
                     overlaySprite.Draw(spriteBatch, augPosition + augOverlayPosition, layerDepth);
             }
             else
