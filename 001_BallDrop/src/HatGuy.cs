@@ -82,7 +82,6 @@ namespace BallDrop
 
         public override void init()
         {
-            // Same effect as `if (initializable)`; body reformatted to house style:
             if (initializable)
             {
                 active = true;

@@ -75,7 +75,7 @@ namespace BallDrop
         }
 
         public RomanAirship(ScreenManager screenManager, TextureManager textureManager,
-            string name, Vector2 Position, float scale, float rotation, bool collidable, float zIdx) // Constructor1
+            string name, Vector2 Position, float scale, float rotation, bool collidable, float zIdx)
             : base(screenManager, textureManager, name, Position, scale, rotation,
             collidable, zIdx, _textureFileNames[0], _cellDimensions, _framesPerRow)
         {
