@@ -64,9 +64,9 @@ namespace BallDrop
             tokens = new List<string>(inc.tokens);
             this.boosts = inc.boosts;
             this.WorldConfigs = inc.WorldConfigs;
-            this.QuoteCollection = inc.QuoteCollection;
             // Assigned through the property, which only stores a value while the field is still
             // null; this object's field is null at this point.
+            this.QuoteCollection = inc.QuoteCollection;
             this.StoryConfigs = inc.StoryConfigs;
         }
 
