@@ -135,13 +135,23 @@ namespace BallDrop.Tests
                 Assert.Equal(1000, dasher.cloudMachine.aSprite.GetAnimation("CloudDelay1").Interval);
                 Assert.Equal(1000, dasher.cloudMachine.aSprite.GetAnimation("CloudDelay3").Interval);
 
-                // Hits count while it is not hurt; the ball then waits left of every cloud.
+                // Hits count while it is not hurt. From here it dashes off only when hit, and the
+                // ball is boosted once it sits still (a first boost may only pop the cloud it sits
+                // on); the ball then waits left of every cloud.
+                dasher.dashDelay = int.MaxValue;
+                Vector2 last = new Vector2(float.NaN);
+                Func<bool> ready = () =>
+                {
+                    bool still = dasher.Position == last;
+                    last = dasher.Position;
+                    return still && !dasher.isHurting;
+                };
                 Func<Vector2> spot = () => new Vector2(dasher.Position.X - 135, dasher.Position.Y - 10);
                 Vector2 safe = new Vector2(25, 420);
-                BoostInto(driver, ball, spot, () => dasher.CurrentHealth, () => !dasher.isHurting, safe);
+                BoostInto(driver, ball, spot, () => dasher.CurrentHealth, ready, safe);
                 Assert.Equal(2, stage.HUD.HealthBar.CurrentHealth);
-                BoostInto(driver, ball, spot, () => dasher.CurrentHealth, () => !dasher.isHurting, safe);
-                BoostInto(driver, ball, spot, () => dasher.CurrentHealth, () => !dasher.isHurting, safe);
+                BoostInto(driver, ball, spot, () => dasher.CurrentHealth, ready, safe);
+                BoostInto(driver, ball, spot, () => dasher.CurrentHealth, ready, safe);
                 AssertBeaten(driver, stage, ball, 2);
             }
         }
